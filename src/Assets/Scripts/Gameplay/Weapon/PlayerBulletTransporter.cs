@@ -1,0 +1,37 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Gameplay.Weapon
+{
+    public class PlayerBulletTransporter : BaseWeaponTransporter
+    {
+        public GameObject Traser;
+
+        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask sender, float baseDamage, float criticalHitChance, float criticalHitMultipler)
+        {
+            // Counted before the raycast, so misses count as shots too.
+            TemporaryInformation.SharedInformation.ShootsCount += 1;
+
+            RaycastHit hit;
+            Physics.Raycast(startPosition, direction, out hit, 100f, (int)sender);
+
+            // Nothing was hit within 100 units.
+            if (hit.transform == null)
+                return;
+
+            // Only Enemy-tagged hits deal damage and count as hits. Other surfaces only get the
+            // default effect.
+            if (hit.transform.tag == "Enemy")
+            {
+                TemporaryInformation.SharedInformation.HitCount += 1;
+                var reciever = hit.transform.GetComponent<BaseDamageReciever>();
+                damager.Damage(reciever, baseDamage, criticalHitChance, criticalHitMultipler);
+                // The receiver's own effect is used when set.
+                damager.Hit(hit.point, reciever.HitEffect);
+            }
+            else
+            {
+                damager.Hit(hit.point, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using UnityEngine;
+
+namespace Assets.Scripts.Social
+{
+	public static class SocialHelper
+	{
+		public static bool IsInitialized
+		{
+			get
+			{
+				return GoogleGamesBinding.GetIsSignedIn();
+			}
+		}		
+
+		public static bool IsUserRejected
+		{
+			get
+			{
+				// Stored as 0 or 1 in PlayerPrefs; a missing key reads as not declined.
+				bool isOk = Convert.ToBoolean (PlayerPrefs.GetInt ("SocialHelper_Rejected", 0));
+
+				Debug.Log("Rejected: "+isOk);
+				return isOk;
+			}
+			set
+			{
+
+				int isOk = Convert.ToInt32(value);
+
+				PlayerPrefs.SetInt("SocialHelper_Rejected",isOk);
+
+
+			}
+		}
+
+		public static void ShowLeaderboardUI(bool forcedAuth)
+		{
+			CheckAction (forcedAuth, ()=>{GoogleGamesBinding.DoShowAllLeaderboards();}, ()=>{GoogleGamesBinding.DoShowAllLeaderboards();});
+		}
+
+		public static void ShowAchievementUI(bool forcedAuth)
+		{
+			CheckAction (forcedAuth, ()=>{GoogleGamesBinding.DoShowAllAchievements();}, ()=>{GoogleGamesBinding.DoShowAllAchievements();});
+		}
+
+		public static void CheckAction(bool forcedAuth,Action onOk)
+		{
+			CheckAction (forcedAuth, onOk, onOk);
+		}
+
+		public static void CheckAction(bool forcedAuth,Action onOk,Action onAuth)
+		{
+			// Sign-in starts when forced and not signed in, or when not signed in and the player
+			// has never declined; a declined player who is not forced gets neither sign-in nor the
+			// action.
+			if((forcedAuth && !IsInitialized) || (!IsInitialized && !IsUserRejected))
+			{
+				// These handlers are added on every call and never removed, so each later sign-in
+				// result runs every callback registered so far.
+				GoogleGamesManager.OnSignInSucceeded += () => 
+				{
+					if(onAuth!=null)
+						onAuth();
+
+					// A successful sign-in clears the declined flag, so later unforced calls may
+					// prompt again.
+					IsUserRejected=false;
+					UnlockAchievement();
+				};
+
+				GoogleGamesManager.OnSignInFailed +=()=>
+				{
+					IsUserRejected = true;
+				};
+
+
+
+				GoogleGamesBinding.DoSignIn();
+
+
+			}
+			else if(IsInitialized)
+			{
+				if(onOk!=null)
+					onOk();
+			}
+		}
+
+		private static void UnlockAchievement()
+		{
+			GoogleGamesManager.OnAchievementsLoaded += (int arg1, List<GoogleAchievement> arg2) => 
+			{
+				foreach(SocialAchievement ach in SocialAchievement.Achievements)
+				{
+
+					var curach = ach;
+					// Achievements with no matching service entry are skipped.
+					var googleach = arg2.FirstOrDefault(a=>a.GetAchievementId()==curach.Id);
+
+					if(googleach == null)
+						continue;
+
+
+					if(ach.CurrentValue >= ach.TargetValue && googleach.IsStandardAchievement() && !googleach.IsUnlocked())
+					{
+						GoogleGamesBinding.DoUnlockAchievement(googleach.GetAchievementId());
+					}
+
+					// Only pushes the local surplus over the service step count, e.g. local 7 and
+					// service 4 sends an increment of 3.
+					if(ach.CurrentValue > googleach.GetCurrentSteps())
+					{
+						GoogleGamesBinding.DoIncrementAchievement(googleach.GetAchievementId(), ach.CurrentValue - googleach.GetCurrentSteps());
+					}
+
+				}
+			};
+
+			GoogleGamesBinding.DoLoadAchievements();
+		}
+
+		public static void ReportScore(string leaderboard, long score, bool forcedAuth)
+		{
+			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoSubmitScore(leaderboard, score);});
+		}
+
+		public static void IncrementAchievementProgress(string achievement, int progress, bool forcedAuth)
+		{
+			var ach = SocialAchievement.Achievements.FirstOrDefault(a=>a.SharedId == achievement);
+
+			// The first match by SharedId is used; an unknown id leaves ach null and this line
+			// throws.
+			if(ach.CurrentValue >= ach.TargetValue)
+				return;
+
+			// Local progress is raised before sign-in, so it counts even if the service call never
+			// runs.
+			ach.CurrentValue+=progress;
+
+			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoIncrementAchievement(ach.Id, progress);});
+		}
+
+		public static void UnlockAchievement(string achievement, bool forcedAuth)
+		{
+			var ach = SocialAchievement.Achievements.FirstOrDefault(a=>a.SharedId == achievement);
+
+			if(ach.CurrentValue >= ach.TargetValue)
+				return;
+
+			// Setting the value to the target makes later unlock or increment calls for this id
+			// return early.
+			ach.CurrentValue = ach.TargetValue;
+
+			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoUnlockAchievement(ach.Id);});
+		}
+
+
+
+	}
+}
