@@ -22,14 +22,14 @@ public class FriendsHelpWindowManager : MonoBehaviour {
 			if(BuffInformation.Buffs[i].Price > 0)
 			   this.buffs.Add( BuffInformation.Buffs[i]);
 		}
+	}
+	
+	void Start(){
+		// Bound once here: OnEnable runs on every opening and would add the handlers again.
 		takeBuffButton.OnClick += TakeBuff;
 		inviteNewFriends.OnClick += () => {
 			SocialNetworkManager.SharedManager.InviteFriends();
 		};
-	}
-	
-	void Start(){
-		
 	}
 
 	private void TakeBuff(){

@@ -3,6 +3,7 @@ using Assets.Scripts.Gameplay;
 using UnityEngine;
 using System;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public class LevelGenerator
 {

@@ -124,8 +124,6 @@ public class ShopWindowManagerPersonal : MonoBehaviour
 	{
 		if(PlayerInformation.SharedInformation.TalentsPoints > 0)
 		{
-			PlayerInformation.SharedInformation.Level = 20;
-			
 			bagSizeCountAdd += 100;
 			PlayerInformation.SharedInformation.TalentsPoints--;
 		}

@@ -325,4 +325,14 @@ public static class ListExtension
             list[n] = value;
         }
     }
+
+    /// <summary>
+    /// Returns the items shuffled into a new list; the source is left as it is.
+    /// </summary>
+    public static IEnumerable<T> Shuffle<T>(this IEnumerable<T> items)
+    {
+        var list = new List<T>(items);
+        list.Shuffle();
+        return list;
+    }
 }

@@ -128,7 +128,7 @@ namespace Assets.Scripts.Social
 			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoSubmitScore(leaderboard, score);});
 		}
 
-		public static void IncrementAchievementProgress(string achievement, int progress, bool forcedAuth)
+		public static void IncrementAchievementProgress(string achievement, int progress, bool forcedAuth = false)
 		{
 			var ach = SocialAchievement.Achievements.FirstOrDefault(a=>a.SharedId == achievement);
 
@@ -140,6 +140,8 @@ namespace Assets.Scripts.Social
 			// Local progress is raised before sign-in, so it counts even if the service call never
 			// runs.
 			ach.CurrentValue+=progress;
+			ach.SaveProgress();
+			PlayerPrefs.Save();
 
 			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoIncrementAchievement(ach.Id, progress);});
 		}
@@ -154,6 +156,8 @@ namespace Assets.Scripts.Social
 			// Setting the value to the target makes later unlock or increment calls for this id
 			// return early.
 			ach.CurrentValue = ach.TargetValue;
+			ach.SaveProgress();
+			PlayerPrefs.Save();
 
 			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoUnlockAchievement(ach.Id);});
 		}

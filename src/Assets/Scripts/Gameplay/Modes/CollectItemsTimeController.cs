@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Text;
-using Assets.Scripts.Gameplay.Enemies;
 using Assets.Scripts.IAP;
-using Assets.Scripts.IAP.IAPManager;
 using Assets.Scripts.Social;
-using Assets.Scripts.UI.Mobile;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,8 +1,5 @@
-using Assets.Scripts.Gameplay.Enemies;
 using Assets.Scripts.IAP;
-using Assets.Scripts.IAP.IAPManager;
 using Assets.Scripts.Social;
-using Assets.Scripts.UI.Mobile;
 using UnityEngine;
 using System.Collections;
 using System;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Gameplay.Enemies;
 using Assets.Scripts.IAP;
-using Assets.Scripts.IAP.IAPManager;
 using Assets.Scripts.Social;
-using Assets.Scripts.UI.Mobile;
 using UnityEngine;
 
 namespace Assets.Scripts.Gameplay.Modes

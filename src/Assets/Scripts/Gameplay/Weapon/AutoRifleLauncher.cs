@@ -102,6 +102,15 @@ namespace Assets.Scripts.Gameplay.Weapon
 
            Transporter.Shoot(StartPoint.position, dir, Damager, _layer, baseDamage, criticalHitChance, criticalHitMultipler);
 
+            // The tracer flies from the muzzle to the aimed point and goes back to the pool.
+            if (Traser != null)
+            {
+                Transform traser = GetCachedObject(Traser.name, Traser, StartPoint.position).transform;
+                traser.LookAt(StartPoint.position + dir);
+                traser.GetComponent<BulletMover>().StartMove(StartPoint.position + dir);
+                ObjectsCache.SharedObjectsCache.DisableObject(traser.gameObject, 2f);
+            }
+
            Transform fire = GetCachedObject(ShootEffect.name, ShootEffect, EffectPoint.position).transform;
            fire.parent = EffectPoint;
            fire.localRotation = new Quaternion();

@@ -14,6 +14,16 @@ namespace Assets.Scripts.Gameplay.Weapon
             RaycastHit hit;
             Physics.Raycast(startPosition, direction, out hit, 100f, (int)sender);
 
+            // The tracer goes to the hit point, or 100 units along the shot on a miss.
+            if (Traser != null)
+            {
+                Vector3 aim = hit.transform != null ? hit.point : startPosition + direction.normalized * 100f;
+                Transform traser = GetCachedObject(Traser.name, Traser, startPosition).transform;
+                traser.LookAt(aim);
+                traser.GetComponent<BulletMover>().StartMove(aim);
+                ObjectsCache.SharedObjectsCache.DisableObject(traser.gameObject, 2f);
+            }
+
             // Nothing was hit within 100 units.
             if (hit.transform == null)
                 return;

@@ -1,0 +1,10 @@
+// The Gameplay scene (being written).
+namespace Example
+{
+    public static class GameplayScene
+    {
+        public static void Build()
+        {
+        }
+    }
+}

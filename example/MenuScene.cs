@@ -1,0 +1,10 @@
+// The Menu scene (being written).
+namespace Example
+{
+    public static class MenuScene
+    {
+        public static void Build()
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// The revive window. GameplayController binds its lose and revive buttons.
+/// </summary>
+public class LoseWindowManager : MonoBehaviour
+{
+    public GameObject Window;
+    public tk2dUIItem LoseButton;
+    public tk2dUIItem ReviveButton;
+
+    public void Show()
+    {
+        (Window != null ? Window : gameObject).SetActive(true);
+    }
+
+    public void Close()
+    {
+        (Window != null ? Window : gameObject).SetActive(false);
+    }
+}
