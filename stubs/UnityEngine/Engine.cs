@@ -118,6 +118,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and time value (a fresh player).</summary>
         public static void Reset()
         {
+            foreach (var go in Objects)
+            {
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             Objects.Clear();
             Scenes.Clear();
             SceneOrder.Clear();
@@ -178,7 +183,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 foreach (var b in Behaviours())
                 {
-                    if (b.isActiveAndEnabled)
+                    if (b.isActiveAndEnabled && b.startCalled)
                     {
                         Invoke(b, "FixedUpdate");
                     }

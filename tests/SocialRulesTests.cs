@@ -1,0 +1,91 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Social;
+using Assets.Scripts.SocialNetworks;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SocialRulesTests : World
+    {
+        static int ServiceSteps(string id)
+        {
+            var steps = -1;
+            GoogleGamesManager.OnAchievementsLoaded += (status, list) => steps = list.First(a => a.GetAchievementId() == id).GetCurrentSteps();
+            GoogleGamesBinding.DoLoadAchievements();
+            return steps;
+        }
+
+        [Fact]
+        public void SignInBranchesAndTheLocalProgressPushedAfterIt()
+        {
+            const string kills = "com.pririrex.toyspatrol.achievement.10kills";
+            var id = SocialAchievement.Achievements.First(a => a.SharedId == kills).Id;
+            var ran = 0;
+
+            SocialHelper.IncrementAchievementProgress(kills, 3);
+            Assert.False(SocialHelper.IsInitialized);
+            Assert.True(SocialHelper.IsUserRejected);
+            Assert.Equal(3, PlayerPrefs.GetInt("SocialAchievement_" + id));
+
+            GoogleGamesBinding.SignInAnswer = "success";
+            SocialHelper.CheckAction(false, () => ran++);
+            Assert.False(SocialHelper.IsInitialized);
+            Assert.Equal(0, ran);
+
+            SocialHelper.CheckAction(true, () => ran++);
+            Assert.True(SocialHelper.IsInitialized);
+            Assert.False(SocialHelper.IsUserRejected);
+            Assert.True(ServiceSteps(id) >= 3);
+
+            SocialHelper.CheckAction(false, () => ran += 10);
+            Assert.Equal(11, ran);
+        }
+
+        [Fact]
+        public void FinishedAchievementsStopCountingAndUnlockFillsThem()
+        {
+            const string blood = "com.pririrex.toyspatrol.achievement.firstblood";
+            var achievement = SocialAchievement.Achievements.First(a => a.SharedId == blood);
+
+            SocialHelper.IncrementAchievementProgress(blood, achievement.TargetValue);
+            SocialHelper.IncrementAchievementProgress(blood, 5);
+            Assert.Equal(achievement.TargetValue, achievement.CurrentValue);
+
+            var hp = SocialAchievement.Achievements.First(a => a.SharedId.EndsWith("fullhp"));
+            SocialHelper.UnlockAchievement(hp.SharedId, false);
+            Assert.Equal(hp.TargetValue, SocialAchievementLoader.LoadAchievements().First(a => a.Id == hp.Id).CurrentValue);
+        }
+
+        static Dictionary<string, object> Friend(string id, bool installed)
+        {
+            var friend = new Dictionary<string, object>
+            {
+                { "id", id }, { "name", "Ann Lee" }, { "username", "ann" },
+                { "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", "file:///a.png" } } } } }
+            };
+            if (installed)
+            {
+                friend.Add("installed", true);
+            }
+            return friend;
+        }
+
+        [Fact]
+        public void FriendsParseWithInstalledByKeyPresence()
+        {
+            FacebookFriend.LoadFriends(new Dictionary<string, object> { { "data", new List<object> { Friend("42", true), Friend("43", false) } } });
+
+            var first = FacebookFriend.Friends[0];
+            Assert.Equal(42L, first.Id);
+            Assert.Equal("Ann Lee", first.Name);
+            Assert.Equal("file:///a.png", first.Photo);
+            Assert.Equal("ann", first.Username);
+            Assert.True(first.IsInstalled);
+            Assert.False(FacebookFriend.Friends[1].IsInstalled);
+            Assert.ThrowsAny<System.Exception>(() => new FacebookFriend(new Dictionary<string, object> { { "id", "x" }, { "name", "B" } }));
+        }
+    }
+}
