@@ -1,6 +1,7 @@
 // The example host: does what Unity does for the game's scripts. It registers the scenes, starts at "menu" and
 // reads the player's actions from standard input, one a line:
-//   tap NAME              tap the active button (tk2dUIItem) named NAME
+//   tap NAME              tap the active button (tk2dUIItem) named NAME (the newest if several share the name:
+//                         it lies on top, e.g. a shop tile over the map point of the same number)
 //   press NAME DX DY      put a finger on the joystick NAME and move it by (DX, DY) of its radius
 //   release NAME          lift the finger from NAME
 //   wait SECONDS          let the game run
@@ -76,7 +77,7 @@ namespace Example
 
         static void Item(string name, Action<tk2dUIItem> action)
         {
-            var item = Object.FindObjectsOfType(typeof(tk2dUIItem)).Cast<tk2dUIItem>().FirstOrDefault(i => i.name == name);
+            var item = Object.FindObjectsOfType(typeof(tk2dUIItem)).Cast<tk2dUIItem>().LastOrDefault(i => i.name == name);
             if (item == null)
             {
                 Console.WriteLine("no active button named " + name);

@@ -14,20 +14,19 @@ public class FrendsViewManager : MonoBehaviour {
 		CachedTransform = transform;
 		if(SocialNetworkManager.SharedManager.IsLogged)
 			StartLoad();
-		else{
-			// StartLoad runs once login succeeds. OnDestroy removes this handler.
-			SocialNetworkManager.SharedManager.OnLogin += StartLoad;
-			FacebookLoginButton.OnClick +=  () => {
-				Debug.Log("Facebook login clicked");
-				SocialNetworkManager.SharedManager.Login();
-			};
-		}
+		// StartLoad runs once login succeeds, also after a logout. OnDestroy removes this handler.
+		SocialNetworkManager.SharedManager.OnLogin += StartLoad;
+		FacebookLoginButton.OnClick +=  () => {
+			Debug.Log("Facebook login clicked");
+			SocialNetworkManager.SharedManager.Login();
+		};
 
 		FacebookLogoutButton.OnClick += () => {
 			Debug.Log("Logout pressed");
 			FacebookLoginButton.gameObject.SetActive(true);
 			FacebookLogoutButton.gameObject.SetActive(false);
 			SocialNetworkManager.SharedManager.Logout();
+			SocialNetworkManager.SharedManager.OnFriendsLoaded -= Loaded;
 			// Every FacebookFriendView in the scene is destroyed, not only children of this
 			// object.
 			var fridendViews = FindObjectsOfType(typeof(FacebookFriendView));

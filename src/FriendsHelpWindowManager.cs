@@ -56,12 +56,12 @@ public class FriendsHelpWindowManager : MonoBehaviour {
 			BuffImage.gameObject.SetActive(false);
 			takeBuffButton.gameObject.SetActive(false);
 			inviteNewFriends.gameObject.SetActive(true);
-			helpText.text = "_friendSleepText";
+			helpText.text = LanguageManager.GetText("_friendSleepText");
 		}else{
 			BuffImage.gameObject.SetActive(true);
 			takeBuffButton.gameObject.SetActive(true);
 			inviteNewFriends.gameObject.SetActive(false);
-			helpText.text = "_friendTakeText";
+			helpText.text = LanguageManager.GetText("_friendTakeText");
 			// The integer Range excludes the upper bound, so every index 0..Count-1 can be picked.
 			var rand = UnityEngine.Random.Range(0, buffs.Count);
 			selectedBuff = buffs[rand];

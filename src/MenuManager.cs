@@ -96,7 +96,7 @@ public class MenuManager : MonoBehaviour
             player.TalentsPoints++;
             levelUp = true;
         }
-        player.Save(true);
+        StartCoroutine(SaveAfterStart());
 
         if (levelUp)
         {
@@ -104,6 +104,15 @@ public class MenuManager : MonoBehaviour
             LevelUpWindow.levelUpBool = true;
             ShowWindow(LevelUpWindow.gameObject);
         }
+    }
+
+    /// <summary>
+    /// Saves once LevelManager.Start has removed a won map (and the level-up window has paid).
+    /// </summary>
+    private IEnumerator SaveAfterStart()
+    {
+        yield return null;
+        PlayerInformation.SharedInformation.Save(true);
     }
 
     public void ShowAccept(LevelInformation info)

@@ -236,7 +236,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
         
             if (UnlockAndNotBuyed(w)) {
                 tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-                tm.text = "_buy";
+                tm.text = LanguageManager.GetText("_buy");
                 // activeWeaponStatus selects the ClickActiveWeapon action: 0 unlock, 1 buy, 2
                 // equip.
                 activeWeaponStatus = 1;
@@ -249,7 +249,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
 
             } else {
                 tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-                tm.text = "_equip";
+                tm.text = LanguageManager.GetText("_equip");
                 activeWeaponStatus = 2;
                 disk.gameObject.SetActive(false);
                 price.gameObject.SetActive(false);
@@ -259,7 +259,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
 
         } else if (w.RequiredLevel > PlayerInformation.SharedInformation.Level) {
             tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-            tm.text = "_unlock";
+            tm.text = LanguageManager.GetText("_unlock");
             activeWeaponStatus = 0;
             disk.gameObject.SetActive(true);
             price.gameObject.SetActive(false);   
@@ -274,7 +274,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
             grafic.SetSprite("Lock");
         } else {
             tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-            tm.text = "_buy";
+            tm.text = LanguageManager.GetText("_buy");
             activeWeaponStatus = 1;
             disk.gameObject.SetActive(false);
             price.gameObject.SetActive(true);
@@ -422,8 +422,8 @@ public class ShopWindowManagerVol2 : MonoBehaviour
         if (PlayerInformation.SharedInformation.CurrentWeapon != null)
         {
             WeaponState ws = GetWeaponStateIfIHave(PlayerInformation.SharedInformation.CurrentWeapon.Id);
-            // wi is read before Level is incremented, so CurrentWeapon becomes the pre-upgrade
-            // level object; Update then redraws because that reference differs.
+            // wi (read before Level is incremented) gives the price; CurrentWeapon becomes the new
+            // level's object, so Update redraws because that reference differs.
             WeaponInformation wi = ws.GetLevelInformation(ws.Level);
 
             if (PlayerInformation.SharedInformation.Money >= wi.UpgradePrice)
@@ -431,7 +431,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
                 PlayerInformation.SharedInformation.Money -= wi.UpgradePrice;
                 ws.Level ++;
                 UpdateWeaponContent(     selectedWeapon.Id);
-                PlayerInformation.SharedInformation.CurrentWeapon = wi;
+                PlayerInformation.SharedInformation.CurrentWeapon = ws.GetLevelInformation(ws.Level);
 
                 //Analytics
                 GA.API.Design.NewEvent("Player:UpgradeWeapon:" + PlayerInformation.SharedInformation.CurrentWeapon.Name + ":" + ws.Level);
@@ -463,7 +463,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
                 UpdateWeaponContent (selectedWeapon.Id);
                 if (PlayerInformation.SharedInformation.CurrentWeapon.Id == selectedWeapon.Id)
                 {
-                    PlayerInformation.SharedInformation.CurrentWeapon = wi;
+                    PlayerInformation.SharedInformation.CurrentWeapon = ws.GetLevelInformation(ws.Level);
                 }
                 print("NORM");
 

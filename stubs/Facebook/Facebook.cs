@@ -1,6 +1,7 @@
 // Stand-in for the Prime31 Facebook plug-in's Facebook class and Prime31.HTTPVerb: answers the graph paths
 // "me" and "me/friends" from the logged-in account file as IDictionary/IList of plain values; posts are logged.
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;
@@ -136,6 +137,11 @@ public class Facebook
                 foreach (JsonProperty p in e.EnumerateObject())
                 {
                     dict[p.Name] = p.Name == "id" && p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetRawText() : ToPlain(p.Value);
+                    // A photo named without a scheme lies beside the account file.
+                    if (p.Name == "url" && !((string)dict[p.Name]).Contains("://"))
+                    {
+                        dict[p.Name] = new Uri(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FacebookAndroid.AccountFile)), (string)dict[p.Name]))).AbsoluteUri;
+                    }
                 }
                 return dict;
             case JsonValueKind.Array:

@@ -145,6 +145,13 @@ namespace UnityEngine
                 return;
             }
             var before = Engine.ActiveBehaviours(this);
+            if (!value)
+            {
+                foreach (var animator in GetComponentsInChildren<Animator>())
+                {
+                    animator.ResetState();
+                }
+            }
             activeSelfFlag = value;
             Engine.ActivationChanged(this, before);
         }

@@ -283,6 +283,13 @@ namespace UnityEngine
 
         public List<AnimationEventBinding> Events = new List<AnimationEventBinding>();
 
+        /// <summary>As Unity does when the animator's object is deactivated: parameters back to their defaults.</summary>
+        internal void ResetState()
+        {
+            _parameters.Clear();
+            _pending.Clear();
+        }
+
         public void AddEvent(string parameter, string method, float delay)
         {
             Events.Add(new AnimationEventBinding { Parameter = parameter, Method = method, Delay = delay });

@@ -469,6 +469,7 @@ namespace Assets.Scripts.Gameplay
         {
             Animator.SetBool("IsDead", false);
             Weapon.CanShoot = true;
+            CameraController.Die(false);
             Health = _startHealth;
 
             base.Reset();

@@ -23,8 +23,13 @@ namespace Assets.Scripts.SocialNetworks
 		// Start is called when the script is attached to a game object
 		void Start()
 		{
-			// The manager survives scene loads and becomes the shared instance; a second copy
-			// would replace it.
+			// The manager survives scene loads and becomes the shared instance; a later copy (the
+			// menu loaded again) removes itself, as SoundManager's and IAPManager's do.
+			if(SharedManager != null)
+			{
+				Destroy(this);
+				return;
+			}
 			GameObject.DontDestroyOnLoad(this);
 			SharedManager = this;
 			Facebook.instance.debugRequests = true;
