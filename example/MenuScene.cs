@@ -60,6 +60,7 @@ namespace Example
             friends.FacebookLogoutButton = Button("FacebookLogoutButton", friends.transform, "Logout");
             friends.FacebookLogoutButton.gameObject.SetActive(false);
             friends.FriendViewPrefab = FriendViewPrefab();
+            menu.WallPostButton = Button("WallPostButton", friends.transform, "Share");
 
             var levels = Add<LevelManager>("LevelManager");
             levels.points = points;

@@ -23,16 +23,18 @@ public class ArrowTarget : BaseGameObject
 
 	void FixedUpdate () 
     {
-        if (!_isEnabled && GameplayController.SharedModeController.Target != null)
+        var target = GameplayController.SharedModeController.Target;
+        // A target still waiting in the cache (enabled once when the pool is filled) is none.
+        if (target == null || !target.gameObject.activeInHierarchy) return;
+
+        if (!_isEnabled)
         {
             // Restores the original local position only the first time a target shows up.
             CachedTransform.localPosition = _startPosition;
             _isEnabled = true;
         }
 
-        if(GameplayController.SharedModeController.Target==null)return;
-
-        var lookPosition = GameplayController.SharedModeController.Target.position;
+        var lookPosition = target.position;
         // Flattening the height keeps the arrow turning horizontally only.
         lookPosition.y = CachedTransform.position.y;
 

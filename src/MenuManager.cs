@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using Assets.Scripts.SocialNetworks;
 using UnityEngine;
 
 /// <summary>
@@ -24,6 +25,7 @@ public class MenuManager : MonoBehaviour
 
     public FriendsHelpWindowManager FriendsHelpWindow;
     public tk2dUIItem FriendsHelpCloseButton;
+    public tk2dUIItem WallPostButton;
 
     private GameObject _currentWindow;
     private readonly HashSet<FacebookFriendView> _friendViews = new HashSet<FacebookFriendView>();
@@ -50,6 +52,7 @@ public class MenuManager : MonoBehaviour
         Bind(ShopButton, ShowShop);
         Bind(ShopCloseButton, HideCurrentWindow);
         Bind(FriendsHelpCloseButton, HideCurrentWindow);
+        Bind(WallPostButton, () => SocialNetworkManager.SharedManager.WallPost(LanguageManager.GetText("_wallPost")));
     }
 
     void Update()

@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Social;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.MenuJobTests;
+
+namespace Game.Tests
+{
+    /// <summary>Google Play sign-in and progress (S1), Facebook friends (S2) and their help (S3), from the menu.</summary>
+    public class SocialJobTests : World, IDisposable
+    {
+        static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR42mNwAAAAQgBBhL+OYgAAAABJRU5ErkJggg==");
+
+        readonly string _folder = Path.Combine(Path.GetTempPath(), "facebook-" + Guid.NewGuid().ToString("N"));
+
+        void IDisposable.Dispose()
+        {
+            Dispose();
+            if (Directory.Exists(_folder))
+            {
+                Directory.Delete(_folder, true);
+            }
+        }
+
+        /// <summary>A Facebook account with friends 201, 202, ... (the first ones have the game) sharing one photo.</summary>
+        void Account(int installed, int others)
+        {
+            Directory.CreateDirectory(_folder);
+            File.WriteAllBytes(Path.Combine(_folder, "photo.png"), Png);
+            var friends = Enumerable.Range(1, installed + others).Select(i => "{\"id\": \"" + (200 + i) + "\", \"name\": \"Friend No" + i
+                + "\", \"username\": \"f" + i + "\", \"picture\": {\"data\": {\"url\": \"photo.png\"}}" + (i <= installed ? ", \"installed\": true}" : "}"));
+            FacebookAndroid.AccountFile = Path.Combine(_folder, "account.json");
+            File.WriteAllText(FacebookAndroid.AccountFile, "{\"me\": {\"id\": \"100\", \"name\": \"Pat\", \"email\": \"pat@example.org\", "
+                + "\"birthday\": \"04/17/1990\", \"gender\": \"female\"}, \"friends\": [" + string.Join(",", friends) + "]}");
+        }
+
+        static FacebookFriendView[] Views()
+        {
+            return UnityEngine.Object.FindObjectsOfType(typeof(FacebookFriendView)).Cast<FacebookFriendView>().ToArray();
+        }
+
+        static int Steps(string id)
+        {
+            var steps = -1;
+            GoogleGamesManager.OnAchievementsLoaded += (status, list) => steps = list.First(a => a.GetAchievementId() == id).GetCurrentSteps();
+            GoogleGamesBinding.DoLoadAchievements();
+            return steps;
+        }
+
+        [Fact]
+        public void S1_TheMenuSignsInPushesSavedProgressAndKeepsNewKills()
+        {
+            const string kills = "com.pririrex.toyspatrol.achievement.10kills";
+            var id = SocialAchievement.Achievements.First(a => a.SharedId == kills).Id;
+            PlayerPrefs.SetInt("SocialAchievement_" + id, 5);
+            SocialAchievement.Achievements = SocialAchievementLoader.LoadAchievements();
+            GoogleGamesBinding.SignInAnswer = "success";
+
+            Menu();
+            Assert.True(SocialHelper.IsInitialized);
+            Assert.Equal(5, Steps(id));
+
+            SocialHelper.IncrementAchievementProgress(kills, 1, false);
+            Assert.Equal(6, Steps(id));
+            PlayerPrefs.FilePath = PlayerPrefs.FilePath;
+            Assert.Equal(6, PlayerPrefs.GetInt("SocialAchievement_" + id));
+        }
+
+        [Fact]
+        public void S2_LoginPaysOnceAndShowsInstalledFriendsWithPhotosUntilLogout()
+        {
+            Account(9, 2);
+            Menu();
+            Tap("FacebookLoginButton");
+            Assert.Equal(65 + 50, Player.Gem);
+            Assert.Contains("User Female born 1990 friends 11", GA.Events);
+            Assert.Equal(new[] { "100", "Pat", "pat@example.org" }, UserInfoSender.Sent.Last());
+            var views = Views();
+            Assert.Equal(7, views.Select(v => v.getFriendId()).Where(f => f > 200 && f < 210).Distinct().Count());
+            Assert.All(views, v => Assert.Equal(1, v.Sprite.Collection.texture.width));
+            Assert.False(Active("FacebookLoginButton"));
+
+            Tap("FacebookLogoutButton");
+            Assert.Empty(Views());
+            Tap("FacebookLoginButton");
+            Assert.Equal(7, Views().Length);
+            Assert.Equal(65 + 50, Player.Gem);
+        }
+
+        [Fact]
+        public void S3_AFriendSharesABuffThenSleepsAnHour()
+        {
+            Account(1, 0);
+            Menu();
+            Tap("FacebookLoginButton");
+            Tap("FriendView");
+            Assert.True(Active("FriendsHelpWindow"));
+            Assert.Equal(LanguageManager.GetText("_friendTakeText"), Text("FriendsHelpText"));
+            Tap("TakeBuffButton");
+            var buff = Player.BuffStates.Single();
+            Assert.True(buff.Information.Price > 0 && !buff.IsTimesUp);
+            Assert.False(Active("FriendsHelpWindow"));
+            Assert.NotEqual("", PlayerPrefs.GetString("FacebookFriendSleep_201"));
+
+            Tap("FriendView");
+            Assert.Equal(LanguageManager.GetText("_friendSleepText"), Text("FriendsHelpText"));
+            Assert.True(Active("InviteFriendsButton"));
+            Assert.False(Active("TakeBuffButton"));
+            Tap("InviteFriendsButton");
+            Tap("FriendsHelpCloseButton");
+
+            Tap("FacebookLogoutButton");
+            Tap("FacebookLoginButton");
+            Assert.Matches("^59:5[0-9]$", Text("FriendTimer"));
+        }
+    }
+}
