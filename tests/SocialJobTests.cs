@@ -81,6 +81,8 @@ namespace Game.Tests
             Assert.Equal(7, views.Select(v => v.getFriendId()).Where(f => f > 200 && f < 210).Distinct().Count());
             Assert.All(views, v => Assert.Equal(1, v.Sprite.Collection.texture.width));
             Assert.False(Active("FacebookLoginButton"));
+            Tap("WallPostButton");
+            Assert.Equal(LanguageManager.GetText("_wallPost"), Facebook.Posts.Last());
 
             Tap("FacebookLogoutButton");
             Assert.Empty(Views());
