@@ -16,6 +16,8 @@ public class FacebookFriendView:MonoBehaviour {
 	private FacebookFriend _friend;
 	void Start () {
 		transform.localPosition = new Vector3(UnityEngine.Random.Range(-40,40),UnityEngine.Random.Range(-19,19),-1);
+		// A tap opens the friends-help window for this friend.
+		GetComponent<tk2dUIItem>().OnClick += () => ((MenuManager)FindObjectOfType(typeof(MenuManager))).ShowFriendHelp(this);
 	}
 
 	public void Initialize(FacebookFriend friend)

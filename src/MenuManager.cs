@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using Assets.Scripts.SocialNetworks;
 using UnityEngine;
 
@@ -28,7 +27,6 @@ public class MenuManager : MonoBehaviour
     public tk2dUIItem WallPostButton;
 
     private GameObject _currentWindow;
-    private readonly HashSet<FacebookFriendView> _friendViews = new HashSet<FacebookFriendView>();
 
     /// <summary>
     /// Runs before LevelManager.Start, which clears CompleteWindowShow.
@@ -53,23 +51,6 @@ public class MenuManager : MonoBehaviour
         Bind(ShopCloseButton, HideCurrentWindow);
         Bind(FriendsHelpCloseButton, HideCurrentWindow);
         Bind(WallPostButton, () => SocialNetworkManager.SharedManager.WallPost(LanguageManager.GetText("_wallPost")));
-    }
-
-    void Update()
-    {
-        // Friend views appear after the Facebook friends load; each is hooked once.
-        foreach (FacebookFriendView view in FindObjectsOfType(typeof(FacebookFriendView)))
-        {
-            if (_friendViews.Add(view))
-            {
-                var item = view.GetComponent<tk2dUIItem>();
-                if (item != null)
-                {
-                    var tapped = view;
-                    item.OnClick += () => ShowFriendHelp(tapped);
-                }
-            }
-        }
     }
 
     /// <summary>
@@ -157,7 +138,7 @@ public class MenuManager : MonoBehaviour
         }
     }
 
-    private void ShowFriendHelp(FacebookFriendView view)
+    public void ShowFriendHelp(FacebookFriendView view)
     {
         ShowWindow(FriendsHelpWindow.gameObject);
         FriendsHelpWindow.UpdateComtent(view.getFriendId());

@@ -224,11 +224,6 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return Engine.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-
         public static GameObject Find(string name)
         {
             return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);

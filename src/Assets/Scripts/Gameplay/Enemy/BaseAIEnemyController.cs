@@ -60,19 +60,11 @@ namespace Assets.Scripts.Gameplay.Enemy
             if (target == null)
             {
                 var player = (PlayerController)FindObjectOfType(typeof(PlayerController));
-                if (player != null)
+                if (player == null)
                 {
-                    target = player.transform;
+                    return;
                 }
-                else
-                {
-                    var playerObject = GameObject.FindWithTag("Player");
-                    if (playerObject == null)
-                    {
-                        return;
-                    }
-                    target = playerObject.transform;
-                }
+                target = player.transform;
             }
 
             // Height is flattened, so the enemy turns and walks on the ground plane only.
