@@ -39,8 +39,6 @@ namespace Holoville.HOTween
         private readonly PropertyInfo _property;
         private readonly FieldInfo _field;
 
-        public bool IsComplete { get; private set; }
-
         internal Tweener(object target, float duration, string propertyName, object endValue)
         {
             _target = target;
@@ -82,26 +80,13 @@ namespace Holoville.HOTween
             {
                 Set(_endValue);
             }
-            IsComplete = true;
         }
 
         private static object Interpolate(object from, object to, float t)
         {
-            if (from is float && to is float)
-            {
-                return Mathf.Lerp((float)from, (float)to, t);
-            }
-            if (from is Vector3 && to is Vector3)
-            {
-                return Vector3.Lerp((Vector3)from, (Vector3)to, t);
-            }
             if (from is Quaternion && to is Quaternion)
             {
                 return Quaternion.Slerp((Quaternion)from, (Quaternion)to, t);
-            }
-            if (from is Color && to is Color)
-            {
-                return Color.Lerp((Color)from, (Color)to, t);
             }
             return t < 1f ? from : to;
         }

@@ -26,11 +26,6 @@ namespace UnityEngine
             Write(message, LogType.Log);
         }
 
-        public static void LogWarning(object message)
-        {
-            Write(message, LogType.Warning);
-        }
-
         public static void LogError(object message)
         {
             Write(message, LogType.Error);
@@ -105,8 +100,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
@@ -278,7 +271,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-        readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
         readonly List<KeyValuePair<AnimationEventBinding, float>> _pending = new List<KeyValuePair<AnimationEventBinding, float>>();
 
         public List<AnimationEventBinding> Events = new List<AnimationEventBinding>();
@@ -317,14 +309,11 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetInteger(string name, int value) { _parameters[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
-        public void SetLayerWeight(int layer, float weight) { _layerWeights[layer] = weight; }
-
-        public float GetLayerWeight(int layer)
+        /// <summary>Nothing is drawn, so layers are not blended.</summary>
+        public void SetLayerWeight(int layer, float weight)
         {
-            float weight;
-            return _layerWeights.TryGetValue(layer, out weight) ? weight : 0;
         }
+
 
         internal override void EngineUpdate(float deltaTime)
         {

@@ -51,11 +51,8 @@ public class tk2dClippedSprite : tk2dBaseSprite
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-    // A placeholder animation plays from the start until stopped.
-    public bool Playing { get; private set; } = true;
-
+    // The placeholder animation is not drawn, so stopping it changes nothing seen.
     public void Stop()
     {
-        Playing = false;
     }
 }

@@ -6,13 +6,8 @@ public class tk2dTextMesh : MonoBehaviour
     public string text = string.Empty;
     public Color color = Color.white;
 
-    // Host-side: the text and colour as of the last Commit.
-    public string CommittedText { get; private set; }
-    public Color CommittedColor { get; private set; }
-
+    // Nothing is drawn, so there is nothing to rebuild.
     public void Commit()
     {
-        CommittedText = text;
-        CommittedColor = color;
     }
 }
