@@ -32,21 +32,15 @@ namespace Game.Tests
             return Find<PlayerController>();
         }
 
-        /// <summary>A finger down on the control, then moved by (dx, dy) of 100 pixels, as the host's "press".</summary>
+        /// <summary>The host's own "press" and "release" actions.</summary>
         protected static void Press(string name, float dx, float dy)
         {
-            var center = new Vector2(400, 240);
-            var item = Button(name);
-            item.SimulateDown(center);
-            Engine.Frame();
-            item.SimulateMove(center + new Vector2(dx, dy) * 100);
-            Engine.Frame();
+            Example.Program.Run(new[] { "press", name, dx.ToString(System.Globalization.CultureInfo.InvariantCulture), dy.ToString(System.Globalization.CultureInfo.InvariantCulture) });
         }
 
         protected static void Release(string name)
         {
-            Button(name).SimulateUp();
-            Engine.Frame();
+            Example.Program.Run(new[] { "release", name });
         }
 
         protected static bool Shown(string name)

@@ -41,14 +41,6 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsOfType(typeof(FacebookFriendView)).Cast<FacebookFriendView>().ToArray();
         }
 
-        static int Steps(string id)
-        {
-            var steps = -1;
-            GoogleGamesManager.OnAchievementsLoaded += (status, list) => steps = list.First(a => a.GetAchievementId() == id).GetCurrentSteps();
-            GoogleGamesBinding.DoLoadAchievements();
-            return steps;
-        }
-
         [Fact]
         public void S1_TheMenuSignsInPushesSavedProgressAndKeepsNewKills()
         {
@@ -60,10 +52,10 @@ namespace Game.Tests
 
             Menu();
             Assert.True(SocialHelper.IsInitialized);
-            Assert.Equal(5, Steps(id));
+            Assert.Equal(5, SocialRulesTests.ServiceSteps(id));
 
             SocialHelper.IncrementAchievementProgress(kills, 1, false);
-            Assert.Equal(6, Steps(id));
+            Assert.Equal(6, SocialRulesTests.ServiceSteps(id));
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Assert.Equal(6, PlayerPrefs.GetInt("SocialAchievement_" + id));
         }

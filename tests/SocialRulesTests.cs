@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class SocialRulesTests : World
     {
-        static int ServiceSteps(string id)
+        internal static int ServiceSteps(string id)
         {
             var steps = -1;
             GoogleGamesManager.OnAchievementsLoaded += (status, list) => steps = list.First(a => a.GetAchievementId() == id).GetCurrentSteps();
