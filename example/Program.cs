@@ -6,6 +6,7 @@
 //   release NAME          lift the finger from NAME
 //   wait SECONDS          let the game run
 //   show                  print the active windows and every active text mesh with its text
+// When the input ends, the player quits: the engine calls OnApplicationQuit and writes PlayerPrefs.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -34,6 +35,7 @@ namespace Example
                 Console.WriteLine("> " + line.Trim());
                 Run(words);
             }
+            Engine.Quit();
         }
 
         public static void Run(string[] words)

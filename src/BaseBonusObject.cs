@@ -26,9 +26,9 @@ public abstract class BaseBonusObject : BaseGameObject
         {
             ObjectsCache.SharedObjectsCache.DisableObject(gameObject);
         }
-        GameplayController.SharedModeController.BonusTriggered(gameObject);
         // The spawn point starts its countdown even for reusable bonuses.
         Point.IsCountdown = true;
+        GameplayController.SharedModeController.BonusTriggered(gameObject);
     }
 
     public void FixedUpdate()

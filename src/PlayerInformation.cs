@@ -151,6 +151,11 @@ public class PlayerInformation
                         Available = true
                     });
         }
+        var currentState = WeaponStates.FirstOrDefault((w) => { return w.Information.Id == curentWeaponLoadedId; });
+        if (currentState != null)
+        {
+            CurrentWeapon = currentState.GetLevelInformation(currentState.Level);
+        }
 
         var buffStates =
            UnityEngine.PlayerPrefs.GetString("Player_BuffStates", string.Empty).Split(new[] { "!" },

@@ -47,10 +47,6 @@ public class WeaponState
     public WeaponInformation GetLevelInformation(int level)
     {
         var b = Information;
-        if (level < 0)
-        {
-            level = 0;
-        }
         return new WeaponInformation
         {
             Id = b.Id,

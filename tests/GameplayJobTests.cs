@@ -239,20 +239,22 @@ namespace Game.Tests
             var player = Play(1);
 
             Assert.True(Engine.RunUntil(() => player.Health <= 80, 40));
-            var before = player.Health;
-            StepOnto(player, Find<HealthBonus>());
-            Engine.Frame();
-            Assert.InRange(player.Health, before + 11, before + 15);
-            // The box of 5 s and the one that replaces the health box at the free point.
-            var boxes = Object.FindObjectsOfType(typeof(AmmoBonus)).Cast<AmmoBonus>().ToArray();
-            Assert.Equal(2, boxes.Length);
-
-            StepOnto(player, boxes[0]);
+            // The taken ammo box comes back at the free point; only the taken box's point counts down.
+            var box = Find<AmmoBonus>();
+            var point = box.Point;
+            StepOnto(player, box);
             Engine.Frame();
             player.transform.position = Vector3.zero;
             Engine.Frame();
             Assert.Equal("3000", Text("AmmoTextMesh"));
-            Assert.False(boxes[0].gameObject.activeSelf);
+            Assert.True(point.IsCountdown);
+            Assert.NotSame(point, box.Point);
+            Assert.False(box.Point.IsCountdown);
+
+            var before = player.Health;
+            StepOnto(player, Find<HealthBonus>());
+            Engine.Frame();
+            Assert.InRange(player.Health, before + 11, before + 15);
         }
 
         [Fact]
@@ -326,8 +328,8 @@ namespace Game.Tests
 
             var game = GameplayController.SharedGameManager;
             Assert.Equal(new[] { 1.5f, 2 }, new[] { game.ProfitMultipler, game.PickUpMultipler });
-            Assert.Equal(0.85 * 1.1, player.Weapon.Accuracy, 4);
-            Assert.Equal(12, player.Damage, 4);
+            Assert.Equal((0.85 + 0.01) * 1.1, player.Weapon.Accuracy, 4);
+            Assert.Equal(11 * 1.2, player.Damage, 4);
             Assert.Equal(0.03 * 1.5, player.CriticalHitChance, 4);
             Assert.Equal(5 * 1.15, player.MoveSpeed, 4);
             var sprites = Object.FindObjectsOfType(typeof(tk2dSprite)).Cast<tk2dSprite>().Where(s => s.name == "BuffSprite");

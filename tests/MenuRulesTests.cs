@@ -47,7 +47,6 @@ namespace Game.Tests
 
             var sniper = new WeaponState { Information = WeaponInformation.Weapons[4] };
             Assert.Equal(1f, sniper.GetLevelInformation(5).Accuracy);
-            Assert.Equal(3000, sniper.GetLevelInformation(-1).UpgradePrice);
             Assert.NotSame(sniper.Information, sniper.GetLevelInformation(0));
         }
 

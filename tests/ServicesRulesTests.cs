@@ -81,6 +81,7 @@ namespace Game.Tests
             player.Money = 1234;
             player.CriticalHitChance = 0.25f;
             player.WeaponStates.Add(new WeaponState { Information = WeaponInformation.Weapons[2], Level = 2, Available = false });
+            player.CurrentWeapon = WeaponInformation.Weapons[2];
             player.BuffStates.Add(new BuffState { Information = BuffInformation.Buffs[3], BuffTime = new DateTime(2026, 1, 2, 3, 4, 5) });
             player.AvialebleLevels.Add(new LevelInformation { Id = 4, Type = 2 });
             player.Save();
@@ -94,6 +95,8 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 3 }, loaded.WeaponStates.ConvertAll(w => w.Information.Id));
             Assert.False(loaded.WeaponStates[1].Available);
             Assert.Equal(2, loaded.WeaponStates[1].Level);
+            // The equipped weapon comes back at its state's level.
+            Assert.Equal(WeaponInformation.Weapons[2].Damage * 1.2, loaded.CurrentWeapon.Damage, 3);
             Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), loaded.BuffStates[0].BuffTime);
             Assert.Equal(3, loaded.BuffStates[0].Information.Id);
             Assert.Equal(2, loaded.AvialebleLevels[0].Type);

@@ -56,6 +56,7 @@ namespace Game.Tests
 
             SocialHelper.IncrementAchievementProgress(kills, 1, false);
             Assert.Equal(6, SocialRulesTests.ServiceSteps(id));
+            Engine.Quit();
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Assert.Equal(6, PlayerPrefs.GetInt("SocialAchievement_" + id));
         }

@@ -26,6 +26,9 @@ namespace Game.Tests
             var ran = 0;
 
             SocialHelper.IncrementAchievementProgress(kills, 3);
+            // Quitting writes the decline and the progress for the next start.
+            Engine.Quit();
+            PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Assert.False(SocialHelper.IsInitialized);
             Assert.True(SocialHelper.IsUserRejected);
             Assert.Equal(3, PlayerPrefs.GetInt("SocialAchievement_" + id));

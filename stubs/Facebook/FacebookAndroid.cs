@@ -128,6 +128,6 @@ public static class FacebookAndroid
         {
             parts.Add(kv.Key + "=" + kv.Value);
         }
-        Debug.Log("Facebook: dialog '" + dialogType.Trim() + "' " + string.Join(", ", parts));
+        Debug.Log("Facebook: dialog '" + dialogType + "' " + string.Join(", ", parts));
     }
 }

@@ -145,6 +145,29 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The player quits: OnApplicationQuit on each active script that has one, then PlayerPrefs are written.</summary>
+        public static void Quit()
+        {
+            foreach (var b in Behaviours().Where(b => b.isActiveAndEnabled))
+            {
+                Invoke(b, "OnApplicationQuit");
+            }
+            PlayerPrefs.Save();
+        }
+
+        /// <summary>Runs the handlers of a tap or release; a script error in them is logged and the game goes on.</summary>
+        internal static void Act(MonoBehaviour b, string action, Action run)
+        {
+            try
+            {
+                run();
+            }
+            catch (Exception e)
+            {
+                Fail(b, action, e);
+            }
+        }
+
         /// <summary>Runs frames until the condition holds or the seconds of real time pass; true if it held.</summary>
         public static bool RunUntil(Func<bool> condition, float seconds)
         {

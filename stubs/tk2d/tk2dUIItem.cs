@@ -10,8 +10,8 @@ public struct tk2dUITouch
 public class tk2dUIItem : MonoBehaviour
 {
     // Handlers belong to the scene's scripts, not to the prefab: a copy starts with none.
-    [field: NonSerialized] public event Action OnDown, OnUp, OnClick, OnRelease;
-    [field: NonSerialized] public event Action<tk2dUIItem> OnDownUIItem, OnUpUIItem, OnClickUIItem, OnReleaseUIItem;
+    [field: NonSerialized] public event Action OnClick;
+    [field: NonSerialized] public event Action<tk2dUIItem> OnUpUIItem;
 
     private tk2dUITouch _touch;
 
@@ -36,8 +36,6 @@ public class tk2dUIItem : MonoBehaviour
         }
         IsPressed = true;
         _touch.position = screenPosition;
-        if (OnDown != null) OnDown();
-        if (OnDownUIItem != null) OnDownUIItem(this);
     }
 
     // Host-side: the pressing finger moves.
@@ -50,7 +48,7 @@ public class tk2dUIItem : MonoBehaviour
     }
 
     // Host-side: finger lifted over the item. If the item was hidden or disabled meanwhile,
-    // the finger is only released (no up, no click).
+    // the finger is only released (no up, no click). A script error in a handler is logged, as Unity does.
     public void SimulateUp()
     {
         if (!IsPressed)
@@ -59,13 +57,12 @@ public class tk2dUIItem : MonoBehaviour
         }
         if (CanBeTouched)
         {
-            if (OnUp != null) OnUp();
-            if (OnUpUIItem != null) OnUpUIItem(this);
-            if (OnClick != null) OnClick();
-            if (OnClickUIItem != null) OnClickUIItem(this);
+            Engine.Act(this, "OnClick", () =>
+            {
+                if (OnUpUIItem != null) OnUpUIItem(this);
+                if (OnClick != null) OnClick();
+            });
         }
-        if (OnRelease != null) OnRelease();
-        if (OnReleaseUIItem != null) OnReleaseUIItem(this);
         IsPressed = false;
     }
 

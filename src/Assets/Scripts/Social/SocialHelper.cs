@@ -141,7 +141,6 @@ namespace Assets.Scripts.Social
 			// runs.
 			ach.CurrentValue+=progress;
 			ach.SaveProgress();
-			PlayerPrefs.Save();
 
 			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoIncrementAchievement(ach.Id, progress);});
 		}
@@ -157,7 +156,6 @@ namespace Assets.Scripts.Social
 			// return early.
 			ach.CurrentValue = ach.TargetValue;
 			ach.SaveProgress();
-			PlayerPrefs.Save();
 
 			CheckAction(forcedAuth, ()=>{GoogleGamesBinding.DoUnlockAchievement(ach.Id);});
 		}

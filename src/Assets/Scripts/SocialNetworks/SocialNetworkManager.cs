@@ -163,7 +163,7 @@ namespace Assets.Scripts.SocialNetworks
 			parms.Add( "message", "Help me, friends" );
 			parms.Add( "title", "Toy Patrol" );
 			
-			FacebookAndroid.showDialog( " apprequests", parms);
+			FacebookAndroid.showDialog( "apprequests", parms);
 		}
 
 		public void ReceiveUserInformation()
