@@ -23,18 +23,17 @@ public class ArrowTarget : BaseGameObject
 
 	void FixedUpdate () 
     {
-        var target = GameplayController.SharedModeController.Target;
         // A target still waiting in the cache (enabled once when the pool is filled) is none.
-        if (target == null || !target.gameObject.activeInHierarchy) return;
-
-        if (!_isEnabled)
+        if (!_isEnabled && GameplayController.SharedModeController.Target != null && GameplayController.SharedModeController.Target.gameObject.activeInHierarchy)
         {
             // Restores the original local position only the first time a target shows up.
             CachedTransform.localPosition = _startPosition;
             _isEnabled = true;
         }
 
-        var lookPosition = target.position;
+        if(GameplayController.SharedModeController.Target==null || !GameplayController.SharedModeController.Target.gameObject.activeInHierarchy)return;
+
+        var lookPosition = GameplayController.SharedModeController.Target.position;
         // Flattening the height keeps the arrow turning horizontally only.
         lookPosition.y = CachedTransform.position.y;
 

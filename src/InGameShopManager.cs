@@ -27,13 +27,13 @@ public class InGameShopManager : MonoBehaviour
 
     public void Show()
     {
-        (Window != null ? Window : gameObject).SetActive(true);
+        Window.SetActive(true);
         Time.timeScale = 0;
     }
 
     public void Close()
     {
-        (Window != null ? Window : gameObject).SetActive(false);
+        Window.SetActive(false);
         Time.timeScale = 1;
     }
 }

@@ -11,11 +11,11 @@ public class LoseWindowManager : MonoBehaviour
 
     public void Show()
     {
-        (Window != null ? Window : gameObject).SetActive(true);
+        Window.SetActive(true);
     }
 
     public void Close()
     {
-        (Window != null ? Window : gameObject).SetActive(false);
+        Window.SetActive(false);
     }
 }

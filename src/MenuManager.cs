@@ -156,9 +156,6 @@ public class MenuManager : MonoBehaviour
 
     private static void Bind(tk2dUIItem button, System.Action action)
     {
-        if (button != null)
-        {
-            button.OnClick += action;
-        }
+        button.OnClick += action;
     }
 }

@@ -2,18 +2,13 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Shows a success or error message for some seconds. The last one shown stays readable in
-/// LastStatus and LastText.
+/// Shows a success or error message for some seconds.
 /// </summary>
 public class StatusBar : MonoBehaviour
 {
     public static StatusBar SharedBar;
 
     public tk2dTextMesh BarText;
-
-    public BarStatus LastStatus { get; private set; }
-
-    public string LastText { get; private set; }
 
     private int _shownCount;
 
@@ -33,8 +28,6 @@ public class StatusBar : MonoBehaviour
 
     public void ShowBar(BarStatus status, string text, float seconds)
     {
-        LastStatus = status;
-        LastText = text;
         Debug.Log("StatusBar " + status + ": " + text);
 
         BarText.text = text;

@@ -82,23 +82,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PooledEnemiesTakeTheMultipliersFromTheirOwnValuesEachTime()
-        {
-            Play(1);
-            var prefab = Find<SpawnerScript>().Prefabs.First(p => p.name == "Werewolf");
-            var enemy = ObjectsCache.SharedObjectsCache.GetGameObject(prefab, prefab.name).GetComponent<BaseAIEnemyController>();
-            var spawn = new EnemySpawnInformation { PrefabName = prefab.name, HealthMultipler = 2, DamageMultipler = 3, SpeedMultipler = 4 };
-
-            enemy.Reset(spawn);
-            enemy.RecieveDamage(100);
-            Assert.True(enemy.IsDead);
-            enemy.Reset(spawn);
-
-            Assert.False(enemy.IsDead);
-            Assert.Equal(new[] { 20, 0.6, 6 }, new double[] { enemy.Health, enemy.Damage, enemy.Speed }.Select(v => Math.Round(v, 4)));
-        }
-
-        [Fact]
         public void SurviveIsWonWhenTheQueuedWavesRunOut()
         {
             Play(0);

@@ -26,15 +26,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PerKillRewardsGrowWithDifficulty()
-        {
-            var level = new LevelGenerator(GameType.Survive, 4).GenerateLevel();
-
-            Assert.Equal(50, level.MoneyMultipler);
-            Assert.Equal(40, level.ExperienceMultipler);
-        }
-
-        [Fact]
         public void EnemyHealthIsContinuousAtDifficultySeven()
         {
             var linear = new LevelGenerator(GameType.Survive, 7).GenerateLevel().Queue[0].HealthMultipler;

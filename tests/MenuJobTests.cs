@@ -216,7 +216,7 @@ namespace Game.Tests
             TapIn("MoneyContent", "com.pririrex.toyspatrol.money1");
             Assert.Equal("100000", Text("MoneyPackText"));
             Tap("BuyMoneyButton");
-            Assert.Equal(BarStatus.Error, StatusBar.SharedBar.LastStatus);
+            Assert.Equal(Color.red, Colour("StatusBarText"));
             Assert.Contains("money1", Text("StatusBarText"));
             Assert.Equal(1000, Player.Money);
         }

@@ -97,7 +97,7 @@ namespace Game.Tests
                 PlayerPrefs.FilePath = PlayerPrefs.FilePath;
                 Assert.Equal(new[] { Player.Gem, Player.Money }, new[] { PlayerPrefs.GetInt("Player_Gem"), PlayerPrefs.GetInt("Player_Money") });
             }
-            Assert.Equal(BarStatus.Success, StatusBar.SharedBar.LastStatus);
+            Assert.Equal(Color.green, Colour("StatusBarText"));
             Assert.Equal(LanguageManager.GetText("_purchaseComplete"), Text("StatusBarText"));
             Assert.Equal(Color.green, Colour("MoneyCount"));
             Assert.Contains("Business BuyCurrency:Pack0 2499 USD", GA.Events);

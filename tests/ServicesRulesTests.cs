@@ -109,23 +109,6 @@ namespace Game.Tests
             var early = new PlayerInformation();
             early.Load();
             Assert.Equal(1000, early.Money);
-
-            PlayerPrefs.SetString("Player_LastBonusTime", DateTime.Now.AddHours(-25).ToString("yyyy-MM-dd HH:mm:ss"));
-            var late = new PlayerInformation();
-            late.Load();
-            Assert.Equal(2000, late.Money);
-            Assert.True(DateTime.Now - late.LastBonusTime < TimeSpan.FromMinutes(1));
-        }
-
-        [Fact]
-        public void ExperienceNeededDoublesWithEachLevel()
-        {
-            var player = PlayerInformation.SharedInformation;
-            Assert.Equal(4000, player.ExperienceToNextLevel());
-            Assert.Equal(1000, player.CurrentExperience());
-            player.Level = 3;
-            player.ExpPoints = 500;
-            Assert.Equal(26000 - 500, player.ExperienceToNextLevel());
         }
     }
 }

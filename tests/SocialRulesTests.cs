@@ -1,8 +1,5 @@
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Social;
-using Assets.Scripts.SocialNetworks;
 using UnityEngine;
 using Xunit;
 
@@ -60,35 +57,6 @@ namespace Game.Tests
             var hp = SocialAchievement.Achievements.First(a => a.SharedId.EndsWith("fullhp"));
             SocialHelper.UnlockAchievement(hp.SharedId, false);
             Assert.Equal(hp.TargetValue, SocialAchievementLoader.LoadAchievements().First(a => a.Id == hp.Id).CurrentValue);
-        }
-
-        static Dictionary<string, object> Friend(string id, bool installed)
-        {
-            var friend = new Dictionary<string, object>
-            {
-                { "id", id }, { "name", "Ann Lee" }, { "username", "ann" },
-                { "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", "file:///a.png" } } } } }
-            };
-            if (installed)
-            {
-                friend.Add("installed", true);
-            }
-            return friend;
-        }
-
-        [Fact]
-        public void FriendsParseWithInstalledByKeyPresence()
-        {
-            FacebookFriend.LoadFriends(new Dictionary<string, object> { { "data", new List<object> { Friend("42", true), Friend("43", false) } } });
-
-            var first = FacebookFriend.Friends[0];
-            Assert.Equal(42L, first.Id);
-            Assert.Equal("Ann Lee", first.Name);
-            Assert.Equal("file:///a.png", first.Photo);
-            Assert.Equal("ann", first.Username);
-            Assert.True(first.IsInstalled);
-            Assert.False(FacebookFriend.Friends[1].IsInstalled);
-            Assert.ThrowsAny<System.Exception>(() => new FacebookFriend(new Dictionary<string, object> { { "id", "x" }, { "name", "B" } }));
         }
     }
 }

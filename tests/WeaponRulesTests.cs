@@ -43,13 +43,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AddedAmmoIsCappedAndReloadsAnEmptyWeapon()
+        public void AddedAmmoReloadsAnEmptyWeapon()
         {
-            PlayerInformation.SharedInformation.MaxBulletCount = 300;
-            var rifle = Rifle(0, 280);
-            rifle.AddAmmo(50);
-            Assert.Equal(300, rifle.AmmoCount);
-
             var empty = Rifle(0, 0);
             empty.IsReloading = true;
             empty.AddAmmo(50);

@@ -47,8 +47,8 @@ namespace Assets.Scripts.IAP
             if (OnItemPurchasingError != null) OnItemPurchasingError(message);
         }
 
-        // For tests only: nothing in the program calls it. It is the one way to make a purchase pay.
-        public void CompletePaidPurchaseForTest(string id)
+        // For tests only (internal, seen by the test project alone): the one way to make a purchase pay.
+        internal void CompletePaidPurchaseForTest(string id)
         {
             Debug.Log("Billing: test purchase of " + id + " paid");
             if (OnItemPurchased != null)

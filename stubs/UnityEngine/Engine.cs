@@ -31,7 +31,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
     }
 
     public static class Application
@@ -133,7 +132,6 @@ namespace UnityEngine
             Time.time = 0;
             Time.timeScale = 1;
             Time.frameCount = 0;
-            Time.realtimeSinceStartup = 0;
             Application.loadedLevelName = null;
         }
 
@@ -186,7 +184,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = FrameTime;
-            Time.realtimeSinceStartup += FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
 
             foreach (var b in Behaviours().Where(b => !b.startCalled))

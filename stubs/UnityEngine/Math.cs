@@ -352,7 +352,6 @@ namespace UnityEngine
             set { _random = new System.Random(value); }
         }
 
-        public static float value { get { return (float)_random.NextDouble(); } }
 
         public static int Range(int min, int max)
         {

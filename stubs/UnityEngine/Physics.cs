@@ -9,10 +9,7 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force,
-        Acceleration,
-        Impulse,
-        VelocityChange
+        Impulse
     }
 
     public abstract class Collider : Component
@@ -148,21 +145,10 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        /// <summary>Every caller gives an impulse: the velocity changes at once by force / mass.</summary>
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (mode == ForceMode.Force)
-            {
-                force = force * Time.fixedDeltaTime / mass;
-            }
-            else if (mode == ForceMode.Acceleration)
-            {
-                force = force * Time.fixedDeltaTime;
-            }
-            else if (mode == ForceMode.Impulse)
-            {
-                force = force / mass;
-            }
-            velocity += force;
+            velocity += force / mass;
         }
 
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier, ForceMode mode)
@@ -205,9 +191,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics

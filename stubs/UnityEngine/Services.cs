@@ -13,10 +13,7 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
+        Log
     }
 
     public static class Debug
@@ -173,7 +170,6 @@ namespace UnityEngine
         public byte[] bytes { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public string text { get { return bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes); } }
 
         public WWW(string url)
         {
@@ -307,7 +303,6 @@ namespace UnityEngine
 
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
         public void SetInteger(string name, int value) { _parameters[name] = value; }
         /// <summary>Nothing is drawn, so layers are not blended.</summary>
         public void SetLayerWeight(int layer, float weight)

@@ -9,8 +9,6 @@ public class tk2dSpriteCollectionSize
 public class tk2dSpriteCollectionData
 {
     public Texture2D texture;
-    public Rect region;
-    public Vector2 anchor;
     public string[] spriteNames = new string[0];
 
     public string GetSpriteName(int spriteId)
@@ -29,14 +27,12 @@ namespace tk2dRuntime
     {
         private static int _created;
 
-        // One sprite covering the region of the texture, anchored at the given point.
+        // One sprite covering the region of the texture.
         public static tk2dSpriteCollectionData CreateFromTexture(Texture2D texture, tk2dSpriteCollectionSize size, Rect region, Vector2 anchor)
         {
             _created++;
             tk2dSpriteCollectionData data = new tk2dSpriteCollectionData();
             data.texture = texture;
-            data.region = region;
-            data.anchor = anchor;
             data.spriteNames = new[] { "runtime" + _created + "_" + (int)region.width + "x" + (int)region.height };
             return data;
         }

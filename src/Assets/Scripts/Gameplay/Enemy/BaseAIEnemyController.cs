@@ -28,7 +28,6 @@ namespace Assets.Scripts.Gameplay.Enemy
         protected bool canMove = true;
         protected Transform target;
 
-        private bool _baseRecorded;
         private float _baseHealth;
         private float _baseDamage;
         private float _baseSpeed;
@@ -41,11 +40,6 @@ namespace Assets.Scripts.Gameplay.Enemy
 
         private void RecordBase()
         {
-            if (_baseRecorded)
-            {
-                return;
-            }
-            _baseRecorded = true;
             _baseHealth = Health;
             _baseDamage = Damage;
             _baseSpeed = Speed;
@@ -110,7 +104,6 @@ namespace Assets.Scripts.Gameplay.Enemy
         /// </summary>
         public void Reset(EnemySpawnInformation info)
         {
-            RecordBase();
             Health = _baseHealth * info.HealthMultipler;
             Damage = _baseDamage * info.DamageMultipler;
             Speed = _baseSpeed * info.SpeedMultipler;
