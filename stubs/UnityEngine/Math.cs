@@ -352,7 +352,6 @@ namespace UnityEngine
             set { _random = new System.Random(value); }
         }
 
-
         public static int Range(int min, int max)
         {
             return max <= min ? min : _random.Next(min, max);
