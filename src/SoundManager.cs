@@ -271,9 +271,8 @@ public class SoundManager : MonoBehaviour {
 		{
 			if(source == null)
 			{
-				// A destroyed source ends the search early with false, so entries after it are not
-				// checked.
-				return false;
+				// A destroyed source is skipped, so entries after it are still checked.
+				continue;
 			}
 
 			if(source.clip == clip && source.isPlaying && CheckSourceState(source, 0.01f))
@@ -311,7 +310,7 @@ public class SoundManager : MonoBehaviour {
 				AudioSource currentEffect = (AudioSource)effectSources[i];
 				
 				// The last matching source in the list wins.
-				if(currentEffect.name == name)
+				if(currentEffect != null && currentEffect.name == name)
 				{
 					source = currentEffect;
 					
@@ -381,7 +380,12 @@ public class SoundManager : MonoBehaviour {
 		backgroundSource.Play ();
 
 
-		// The clip loops, but after one clip length the next clip in the sequence is played.
+		// The clip loops, but while a sequence plays the next clip in it is played after one clip length.
+		if(_currentSequence == null)
+		{
+			return;
+		}
+		StopAllCoroutines ();
 		StartCoroutine (BackgroundCompleteChecker (clip, () => {
 			string tmpClip = GetNextBackgroundItem(_currentSequence);
 			PlayBackground (tmpClip, true);
@@ -390,6 +394,9 @@ public class SoundManager : MonoBehaviour {
 
 	public void StopBackground()
 	{
+		// Ends the sequence with its pending switch, so PlayBackgroundSequence starts it again.
+		StopAllCoroutines ();
+		_currentSequence = null;
 		if(backgroundSource.isPlaying)
 		{
 			backgroundSource.Stop();
@@ -411,7 +418,7 @@ public class SoundManager : MonoBehaviour {
 
 	public void PlayBackgroundSequence(string name)
 	{
-		if(_currentSequence == name)
+		if(_currentSequence == name || !Backgrounds.Any (b => b.SequenceName == name))
 		{
 			return;
 		}
@@ -421,7 +428,7 @@ public class SoundManager : MonoBehaviour {
 
 		_currentSequence = name;
 		
-		// A name with no clips leaves an empty array and the indexing below throws.
+		// A name with no clips was turned away above, so the array has at least one.
 		backgroundClips = Backgrounds.Where (b => b.SequenceName == name).Select (b => b.ClipName).ToArray ();
 		
 		_currentBackgroundSequenceIndex = UnityEngine.Random.Range (0, backgroundClips.Length);

@@ -136,6 +136,11 @@ namespace Game.Tests
             Assert.Equal(first == "a" ? new[] { "a", "b", "a", "b" } : new[] { "b", "a", "b", "a" }, order);
             sound.PlayBackgroundSequence("menu");
             Assert.Equal("c", music.clip.name);
+            // Stopped music stays stopped past the clip's length and its sequence can start again.
+            sound.StopBackground();
+            Assert.False(Engine.RunUntil(() => music.isPlaying, 0.5f));
+            sound.PlayBackgroundSequence("menu");
+            Assert.True(music.isPlaying);
         }
     }
 }
