@@ -26,12 +26,18 @@ public class ArrowTarget : BaseGameObject
         // A target still waiting in the cache (enabled once when the pool is filled) is none.
         if (!_isEnabled && GameplayController.SharedModeController.Target != null && GameplayController.SharedModeController.Target.gameObject.activeInHierarchy)
         {
-            // Restores the original local position only the first time a target shows up.
+            // Restores the original local position each time a target shows up.
             CachedTransform.localPosition = _startPosition;
             _isEnabled = true;
         }
 
-        if(GameplayController.SharedModeController.Target==null || !GameplayController.SharedModeController.Target.gameObject.activeInHierarchy)return;
+        if(GameplayController.SharedModeController.Target==null || !GameplayController.SharedModeController.Target.gameObject.activeInHierarchy)
+        {
+            // Parks the arrow again until the next target shows up.
+            CachedTransform.position = new Vector3(1000, -1000, 1000);
+            _isEnabled = false;
+            return;
+        }
 
         var lookPosition = GameplayController.SharedModeController.Target.position;
         // Flattening the height keeps the arrow turning horizontally only.

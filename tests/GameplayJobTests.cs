@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Gameplay;
 using Assets.Scripts.Gameplay.Enemy;
+using Assets.Scripts.Gameplay.Weapon;
 using Assets.Scripts.IAP;
 using UnityEngine;
 using Xunit;
@@ -194,6 +195,13 @@ namespace Game.Tests
             var player = Play(1);
             var clip = GameObject.Find("AmmoBar").GetComponent<tk2dClippedSprite>();
 
+            // A touch shorter than the start latency (0.2 s) fires nothing, then or later.
+            Press("AimJoystick", 0, 0);
+            Engine.Run(0.1f);
+            Release("AimJoystick");
+            Engine.Run(0.5f);
+            Assert.Equal(0, Result.ShootsCount);
+
             Press("AimJoystick", 0, 0);
             Assert.True(Engine.RunUntil(() => Result.HitCount > 0, 10));
             Release("AimJoystick");
@@ -205,6 +213,17 @@ namespace Game.Tests
             Engine.Run(3.1f);
             Assert.Equal(1, clip.clipTopRight.x, 3);
             Assert.Equal((1000 - Result.ShootsCount).ToString(), Text("AmmoTextMesh"));
+
+            // A burst released after its first shot fires all three, then the trigger is free again.
+            var rifle = (AutoRifleLauncher)player.Weapon;
+            rifle.CurrentMode = 1;
+            var shots = Result.ShootsCount;
+            Press("AimJoystick", 0, 0);
+            Assert.True(Engine.RunUntil(() => Result.ShootsCount > shots, 1));
+            Release("AimJoystick");
+            Engine.Run(1);
+            Assert.Equal(shots + 3, Result.ShootsCount);
+            Assert.True(rifle.CanShoot);
         }
 
         [Fact]

@@ -100,6 +100,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void KillAllTimeWonWithSecondsLeftStopsTheClock()
+        {
+            Play(2);
+            BaseAIEnemyController enemy = null;
+            Assert.True(Engine.RunUntil(() => (enemy = Enemies().FirstOrDefault()) != null, 4));
+            var mode = GameplayController.SharedModeController;
+            mode.Time = 3;
+            for (var i = 0; i < mode.EnemyCount; i++)
+            {
+                mode.EnemyDead(enemy.gameObject);
+            }
+            Assert.True(Result.Victory);
+            Engine.Run(4);
+            Assert.False(Shown("LoseWindow"));
+        }
+
+        [Fact]
         public void NoMoreThanThreeEnemiesAreOutAtOnce()
         {
             Play(1);

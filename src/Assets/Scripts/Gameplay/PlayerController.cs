@@ -30,6 +30,8 @@ namespace Assets.Scripts.Gameplay
         public int AmmoClipSize;
 
         private float currentLatency;
+        // Raised on each release or reload, so a shot queued before it is dropped.
+        private int _shootPress;
 
         public int AmmoClipCount;
         public bool IsAim;
@@ -324,10 +326,15 @@ namespace Assets.Scripts.Gameplay
             {
                 // While the aim joystick is held, a delayed shot is queued every frame. The first
                 // waits StartShootLatency. Once one fires, latency drops to 0, and releasing or
-                // reloading restores it. Extra calls are dropped by the weapon while CanShoot is
-                // false.
+                // reloading restores it and drops the shots still queued. Extra calls are dropped
+                // by the weapon while CanShoot is false.
+                int press = _shootPress;
                 StartCoroutine(ShootPause(currentLatency, () =>
                 {
+                    if (press != _shootPress)
+                    {
+                        return;
+                    }
                     CameraController.Shoot(true);
                     Weapon.Shoot(Damage, CriticalHitChance, CriticalHitMultipler);
                     currentLatency = 0;
@@ -360,6 +367,7 @@ namespace Assets.Scripts.Gameplay
                     Animator.SetBool("IsShoot", false);
                     Weapon.ShootPressing = false;
                     currentLatency = StartShootLatency;
+                    _shootPress++;
 
                     CameraController.Shoot(false);
                 }

@@ -26,6 +26,8 @@ namespace Assets.Scripts.Gameplay.Modes
         private bool _isCompleted;
         private int _killedEnemy;
         private bool _timeSound;
+        private Action<string> _purchasingError;
+        private Action<PurchaseInformation> _purchased;
 
         private void Awake()
         {
@@ -67,10 +69,10 @@ namespace Assets.Scripts.Gameplay.Modes
             StartCoroutine(ActionPause(() => { StartCoroutine(Spawner.SpawnBonus(new BonusSpawnInformation() { PrefabName = "HealthBox", Bonus = 15, BusyTime = 80 })); }, 3f));
             StartCoroutine(ActionPause(() => { StartCoroutine(Spawner.SpawnTarget(new TargetSpawnInformation() { PrefabName = GeneratePrefabName()})); }, 3f));
             // Both handlers restore normal speed. Only the revive product also resets the player.
-            IAPManager.PurchaseManager.OnItemPurchasingError += (obj) => {
+            IAPManager.PurchaseManager.OnItemPurchasingError += _purchasingError = (obj) => {
                 UnityEngine.Time.timeScale = 1f;
                     GameplayController.SharedGameManager.ShopManager.Close(); };
-            IAPManager.PurchaseManager.OnItemPurchased += (obj) => {
+            IAPManager.PurchaseManager.OnItemPurchased += _purchased = (obj) => {
                 if (obj.ItemId=="com.pririrex.toyspatrol.revive")
                 {
                     Debug.Log("Revive Purchase");
@@ -81,8 +83,23 @@ namespace Assets.Scripts.Gameplay.Modes
             };
         }
 
+        /// <summary>
+        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
+        /// level that is gone.
+        /// </summary>
+        private void OnDestroy()
+        {
+            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
+            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
+        }
+
         public void FixedUpdate()
         {
+            // The clock stops once the level is won or failed.
+            if (_isCompleted)
+            {
+                return;
+            }
             Time -= UnityEngine.Time.fixedDeltaTime;
             var span = TimeSpan.FromSeconds(Time);
             // Redraws only when the whole second changes, so 65.3 seconds shows as 01:05.
@@ -119,6 +136,11 @@ namespace Assets.Scripts.Gameplay.Modes
             var i = 0;
             Spawner.EnemyDie();
             _enemyCount--;
+            // Counted before the waves below, so the kill that ends the level counts too.
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1);
             // Spawns following waves until one reports enemies. If the first 100 tries all report
             // none, the level completes on the 101st.
             while (_enemyCount <= 0)
@@ -132,11 +154,6 @@ namespace Assets.Scripts.Gameplay.Modes
                     return;
                 }
             }
-            // Reached only when the kill did not end the level above.
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1);
         }
 
         public IEnumerator ActionPause(Action action, float pause)
@@ -209,7 +226,7 @@ namespace Assets.Scripts.Gameplay.Modes
             GameplayController.SharedGameManager.SetInfoParamseters();
             // Hits over shots as a percentage, so 30 hits from 40 shots gives 75.
             TemporaryInformation.SharedInformation.Accuracy = ((float) TemporaryInformation.SharedInformation.HitCount/
-                                                               (float) TemporaryInformation.SharedInformation.ShootsCount)*
+                                                               (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount))*
                                                               100;
             TemporaryInformation.SharedInformation.TimeToLevel = DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;
@@ -231,7 +248,7 @@ namespace Assets.Scripts.Gameplay.Modes
             _isCompleted = true;
             GameplayController.SharedGameManager.SetInfoParamseters();
             TemporaryInformation.SharedInformation.Accuracy = ((float) TemporaryInformation.SharedInformation.HitCount/
-                                                               (float) TemporaryInformation.SharedInformation.ShootsCount)*
+                                                               (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount))*
                                                               100;
             TemporaryInformation.SharedInformation.TimeToLevel = DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;

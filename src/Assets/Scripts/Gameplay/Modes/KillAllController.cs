@@ -19,6 +19,8 @@ namespace Assets.Scripts.Gameplay.Modes
         private int _killedEnemy;
         private DateTime startTime;
         private bool _isCompleted;
+        private Action<string> _purchasingError;
+        private Action<PurchaseInformation> _purchased;
 
         private void Awake()
         {
@@ -45,10 +47,10 @@ namespace Assets.Scripts.Gameplay.Modes
             StartCoroutine(ActionPause(() => { StartCoroutine(Spawner.SpawnBonus(new BonusSpawnInformation() { PrefabName = "AmmoBox", Bonus = 50, BusyTime = 80 })); }, 5f));
             StartCoroutine(ActionPause(() => { StartCoroutine(Spawner.SpawnBonus(new BonusSpawnInformation() { PrefabName = "HealthBox", Bonus = 15, BusyTime = 80 })); }, 3f));
             // Both handlers restore normal speed. Only the revive product also resets the player.
-            IAPManager.PurchaseManager.OnItemPurchasingError += (obj) => { 
+            IAPManager.PurchaseManager.OnItemPurchasingError += _purchasingError = (obj) => { 
                 UnityEngine.Time.timeScale = 1f;
                     GameplayController.SharedGameManager.ShopManager.Close(); };
-            IAPManager.PurchaseManager.OnItemPurchased += (obj) => {
+            IAPManager.PurchaseManager.OnItemPurchased += _purchased = (obj) => {
                 if (obj.ItemId == "com.pririrex.toyspatrol.revive")
                 {
                     Debug.Log("Revive Purchase");
@@ -57,6 +59,16 @@ namespace Assets.Scripts.Gameplay.Modes
                     UnityEngine.Time.timeScale = 1f;
                 }
             };
+        }
+
+        /// <summary>
+        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
+        /// level that is gone.
+        /// </summary>
+        private void OnDestroy()
+        {
+            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
+            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
         }
 
         /// <summary>
@@ -78,8 +90,11 @@ namespace Assets.Scripts.Gameplay.Modes
             // EnemyCount minus kills so far, so 12 total with 5 killed shows 7.
             _leftText.text = (EnemyCount - _killedEnemy).ToString();
             _enemyCount--;
-            // Checked before respawning, so no wave is spawned after the final kill. That kill
-            // also returns before the achievement increments.
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1);
+            // Checked before respawning, so no wave is spawned after the final kill.
             if (_killedEnemy>=EnemyCount)
             {
                 LevelComplete();
@@ -98,10 +113,6 @@ namespace Assets.Scripts.Gameplay.Modes
                         return;
                     }
                 }
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1);
         }
 
         public IEnumerator ActionPause(Action action, float pause)
@@ -141,7 +152,7 @@ namespace Assets.Scripts.Gameplay.Modes
             GameplayController.SharedGameManager.SetInfoParamseters();
             // Hits over shots as a percentage, so 30 hits from 40 shots gives 75.
             TemporaryInformation.SharedInformation.Accuracy = ((float)TemporaryInformation.SharedInformation.HitCount /
-                                                               (float)TemporaryInformation.SharedInformation.ShootsCount) *
+                                                               (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount)) *
                                                               100;
             TemporaryInformation.SharedInformation.TimeToLevel = DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;
@@ -164,7 +175,7 @@ namespace Assets.Scripts.Gameplay.Modes
             _isCompleted = true;
             GameplayController.SharedGameManager.SetInfoParamseters();
             TemporaryInformation.SharedInformation.Accuracy = ((float)TemporaryInformation.SharedInformation.HitCount /
-                                                               (float)TemporaryInformation.SharedInformation.ShootsCount) *
+                                                               (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount)) *
                                                               100;
             TemporaryInformation.SharedInformation.TimeToLevel = DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;

@@ -21,6 +21,8 @@ namespace Assets.Scripts.Gameplay.Modes
         private DateTime startTime;
         private bool _isCompleted;
         private bool _timeSound;
+        private Action<string> _purchasingError;
+        private Action<PurchaseInformation> _purchased;
 
         private void Awake()
         {
@@ -56,10 +58,10 @@ namespace Assets.Scripts.Gameplay.Modes
             
             StartCoroutine(ActionPause(() => { StartCoroutine(Spawner.SpawnBonus(new BonusSpawnInformation() { PrefabName = "HealthBox", Bonus = 15, BusyTime = 80 })); }, 3f));
             // Both handlers restore normal speed. Only the revive product also resets the player.
-            IAPManager.PurchaseManager.OnItemPurchasingError += (obj) => {
+            IAPManager.PurchaseManager.OnItemPurchasingError += _purchasingError = (obj) => {
                 UnityEngine.Time.timeScale = 1f;
                     GameplayController.SharedGameManager.ShopManager.Close(); };
-            IAPManager.PurchaseManager.OnItemPurchased += (obj) => {
+            IAPManager.PurchaseManager.OnItemPurchased += _purchased = (obj) => {
                 if (obj.ItemId == "com.pririrex.toyspatrol.revive")
                 {
                     Debug.Log("Revive Purchase");
@@ -70,8 +72,23 @@ namespace Assets.Scripts.Gameplay.Modes
             };
         }
 
+        /// <summary>
+        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
+        /// level that is gone.
+        /// </summary>
+        private void OnDestroy()
+        {
+            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
+            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
+        }
+
         public void FixedUpdate()
         {
+            // The clock stops once the level is won or failed.
+            if (_isCompleted)
+            {
+                return;
+            }
             Time -= UnityEngine.Time.fixedDeltaTime;
             var span = TimeSpan.FromSeconds(Time);
             // Redraws only when the whole second changes, so 65.3 seconds shows as 01:05.
@@ -109,8 +126,11 @@ namespace Assets.Scripts.Gameplay.Modes
             // Shows the kills still needed, so 12 total with 5 killed shows 7.
             _leftText.text = (EnemyCount-_killedEnemy).ToString();
             _enemyCount--;
-            // Checked before respawning, so no wave follows the final kill. That kill also returns
-            // before the achievement increments.
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1);
+            // Checked before respawning, so no wave follows the final kill.
             if (_killedEnemy >= EnemyCount)
             {
                 LevelComplete();
@@ -130,10 +150,6 @@ namespace Assets.Scripts.Gameplay.Modes
                 }
                 
             }
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1);
         }
 
         public IEnumerator ActionPause(Action action, float pause)
@@ -173,7 +189,7 @@ namespace Assets.Scripts.Gameplay.Modes
             GameplayController.SharedGameManager.SetInfoParamseters();
             // Hits over shots as a percentage, so 30 hits from 40 shots gives 75.
             TemporaryInformation.SharedInformation.Accuracy = ((float)TemporaryInformation.SharedInformation.HitCount /
-                                                               (float)TemporaryInformation.SharedInformation.ShootsCount) *
+                                                               (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount)) *
                                                               100;
             TemporaryInformation.SharedInformation.TimeToLevel = DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;
@@ -195,7 +211,7 @@ namespace Assets.Scripts.Gameplay.Modes
             _isCompleted = true;
             GameplayController.SharedGameManager.SetInfoParamseters();
             TemporaryInformation.SharedInformation.Accuracy = ((float)TemporaryInformation.SharedInformation.HitCount /
-                                                               (float)TemporaryInformation.SharedInformation.ShootsCount) *
+                                                               (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount)) *
                                                               100;
             TemporaryInformation.SharedInformation.TimeToLevel = DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;

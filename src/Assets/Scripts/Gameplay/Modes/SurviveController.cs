@@ -17,6 +17,8 @@ namespace Assets.Scripts.Gameplay.Modes
         private bool _isCompleted;
         private int _killedEnemy;
         private bool _timeSound;
+        private Action<string> _purchasingError;
+        private Action<PurchaseInformation> _purchased;
 
         void Awake()
         {
@@ -46,14 +48,14 @@ namespace Assets.Scripts.Gameplay.Modes
             // pickup in BonusTriggered.
             StartCoroutine(ActionPause(SpawnAmmoBoxEvery20s, 5f));
 
-            IAPManager.PurchaseManager.OnItemPurchasingError += obj =>
+            IAPManager.PurchaseManager.OnItemPurchasingError += _purchasingError = obj =>
             {
                 // Restores normal time scale and closes the shop after a failed purchase.
                 UnityEngine.Time.timeScale = 1;
                 GameplayController.SharedGameManager.ShopManager.Close();
             };
 
-            IAPManager.PurchaseManager.OnItemPurchased += obj =>
+            IAPManager.PurchaseManager.OnItemPurchased += _purchased = obj =>
             {
                 // Only the revive product resets the player and restores time scale.
                 if (obj.ItemId == "com.pririrex.toyspatrol.revive")
@@ -67,12 +69,27 @@ namespace Assets.Scripts.Gameplay.Modes
         }
 
         /// <summary>
+        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
+        /// level that is gone.
+        /// </summary>
+        private void OnDestroy()
+        {
+            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
+            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
+        }
+
+        /// <summary>
         /// Time counts down per fixed step. The label is rewritten only when the seconds change,
-        /// and never for negative time. LevelComplete is called on every step once time runs out,
-        /// and its guard keeps the effect to once.
+        /// and never for negative time. LevelComplete is called once time runs out, and the clock
+        /// stops with the level.
         /// </summary>
         public void FixedUpdate()
         {
+            // The clock stops once the level is won or failed.
+            if (_isCompleted)
+            {
+                return;
+            }
             Time -= UnityEngine.Time.fixedDeltaTime;
             var formatted = TimeSpan.FromSeconds(Time);
             if (_prevTime != formatted.Seconds && Time >= 0)
@@ -108,6 +125,12 @@ namespace Assets.Scripts.Gameplay.Modes
             Spawner.EnemyDie();
 
             _enemyCount--;
+            // First blood gets 100 steps per kill, and the others one, the kill that ends the
+            // level too.
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100, false);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1, false);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1, false);
+            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1, false);
             // Empty wave numbers spawn nothing and return 0, so the loop moves on until a wave has
             // enemies. After more than 100 tries within one kill, the level completes.
             while (_enemyCount <= 0)
@@ -122,12 +145,6 @@ namespace Assets.Scripts.Gameplay.Modes
                     return;
                 }
             }
-
-            // First blood gets 100 steps per kill, and the others one.
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.firstblood", 100, false);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.10kills", 1, false);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.100kills", 1, false);
-            SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.1000kills", 1, false);
         }
 
         /// <summary>
@@ -174,8 +191,8 @@ namespace Assets.Scripts.Gameplay.Modes
 
             _isCompleted = true;
             GameplayController.SharedGameManager.SetInfoParamseters();
-            // Percent of shots that hit. With no shots the division gives NaN or infinity.
-            TemporaryInformation.SharedInformation.Accuracy = (float)TemporaryInformation.SharedInformation.HitCount / (float)TemporaryInformation.SharedInformation.ShootsCount * 100f;
+            // Percent of shots that hit. With no shots it is 0.
+            TemporaryInformation.SharedInformation.Accuracy = (float)TemporaryInformation.SharedInformation.HitCount / (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount) * 100f;
             TemporaryInformation.SharedInformation.TimeToLevel = System.DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;
 
@@ -201,7 +218,7 @@ namespace Assets.Scripts.Gameplay.Modes
 
             _isCompleted = true;
             GameplayController.SharedGameManager.SetInfoParamseters();
-            TemporaryInformation.SharedInformation.Accuracy = (float)TemporaryInformation.SharedInformation.HitCount / (float)TemporaryInformation.SharedInformation.ShootsCount * 100f;
+            TemporaryInformation.SharedInformation.Accuracy = (float)TemporaryInformation.SharedInformation.HitCount / (float)Math.Max(1, TemporaryInformation.SharedInformation.ShootsCount) * 100f;
             TemporaryInformation.SharedInformation.TimeToLevel = System.DateTime.Now - startTime;
             TemporaryInformation.SharedInformation.EnemyKilled = _killedEnemy;
 

@@ -138,7 +138,8 @@ namespace Assets.Scripts.Gameplay.Weapon
             }
             else
             {
-                if (ShootPressing)
+                // A burst goes on after a release, so its coroutine also frees the trigger.
+                if (ShootPressing || CurrentMode == 1)
                 {
                     StartCoroutine(CoroutineShoot(baseDamage, criticalHitChance, criticalHitMultipler));
                 }
