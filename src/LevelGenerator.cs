@@ -129,10 +129,10 @@ public class LevelGenerator
             var divisior   = count / startSize;
             var remainder  = count % startSize;
 
-            for (var wave = divisior - 1; wave >= 0; wave--)
+            for (var wave = remainder != 0 ? divisior : divisior - 1; wave >= 0; wave--)
             {
                 var waveCount = startSize;
-                if (wave == 1)
+                if (wave == divisior)
                 {
                     waveCount = remainder;
                 }
@@ -253,10 +253,10 @@ public class LevelGenerator
             var divisior   = count / startSize;
             var remainder  = count % startSize;
 
-            for (var wave = divisior - 1; wave >= 0; wave--)
+            for (var wave = remainder != 0 ? divisior : divisior - 1; wave >= 0; wave--)
             {
                 var waveCount = startSize;
-                if (wave == 1)
+                if (wave == divisior)
                 {
                     waveCount = remainder;
                 }

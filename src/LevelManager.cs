@@ -12,10 +12,11 @@ public class LevelManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		PlayerInformation playerInf = PlayerInformation.SharedInformation;
-		// Consumed once. After a win, the last entry is removed, which is the map last clicked.
+		// Consumed once. After a win, the last entry is removed, which is the map last clicked; the
+		// insane level is no entry, so its win removes none.
 		if (TemporaryInformation.SharedInformation.CompleteWindowShow) {
 			TemporaryInformation.SharedInformation.CompleteWindowShow = false;
-			if(TemporaryInformation.SharedInformation.Victory){
+			if(TemporaryInformation.SharedInformation.Victory && !TemporaryInformation.SharedInformation.InsaneLevel){
 				RemoveCompletedLevel();
 			}
 		}
@@ -85,6 +86,7 @@ public class LevelManager : MonoBehaviour {
 		info.Type = 0;
 		Debug.Log("loadet insane lavel on map 5");
 		TemporaryInformation.SharedInformation.TargetLevelName = info.Id.ToString();
+		TemporaryInformation.SharedInformation.InsaneLevel = true;
 		TemporaryInformation.SharedInformation.GameType = (Assets.Scripts.Gameplay.GameType)info.Type;
 		TemporaryInformation.SharedInformation.DificultLevel = CalculateDificultLevel(PlayerInformation.SharedInformation.Level, info.Type);
 		menuManager.ShowAccept(info);
@@ -127,6 +129,7 @@ public class LevelManager : MonoBehaviour {
 
 		}
 		TemporaryInformation.SharedInformation.TargetLevelName = levelToLoad;
+		TemporaryInformation.SharedInformation.InsaneLevel = false;
 		TemporaryInformation.SharedInformation.GameType = (Assets.Scripts.Gameplay.GameType)levelInformation.Type;
 		TemporaryInformation.SharedInformation.DificultLevel = CalculateDificultLevel(PlayerInformation.SharedInformation.Level, levelInformation.Type);
 		menuManager.ShowAccept(levelInformation);

@@ -110,7 +110,10 @@ public class ObjectsCache : MonoBehaviour
 
     public GameObject[] InitObjects(string name, int count)
     {
-        return InitObjects(new GameObject(name), name, count);
+        var template = new GameObject(name);
+        var objects = InitObjects(template, name, count);
+        Destroy(template);
+        return objects;
     }
 
     public void CheckObjects(GameObject obj, string name, int count)
@@ -151,7 +154,7 @@ public class ObjectsCache : MonoBehaviour
 
         foreach (KeyValuePair<string, CachedObject> item in Objects)
         {
-            if (item.Key == name && !item.Value.GameObject.activeSelf)
+            if (item.Key == name && item.Value.GameObject != null && !item.Value.GameObject.activeSelf)
             {
                 item.Value.GameObject.transform.parent = null;
                 item.Value.GameObject.SetActive(true);

@@ -43,4 +43,9 @@ public class TemporaryInformation
     public bool Victory { get; set; }
 
     public string TargetLevelName { get; set; }
+
+    /// <summary>
+    /// True when the menu picked the insane level, which is no map of the day.
+    /// </summary>
+    public bool InsaneLevel { get; set; }
 }

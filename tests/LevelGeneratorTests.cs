@@ -23,6 +23,8 @@ namespace Game.Tests
                 Assert.Equal(3, q.SpeedMultipler);
                 Assert.True(q.Count > 0);
             });
+            // Kinds above the wave size of 20 keep their remainder in a wave of its own: about 200 in all.
+            Assert.InRange(level.Queue.Sum(q => q.Count), 198, 202);
         }
 
         [Fact]
@@ -41,7 +43,7 @@ namespace Game.Tests
             var level = new LevelGenerator(GameType.KillAll, 0).GenerateLevel();
 
             Assert.Equal(level.Queue.Sum(q => q.Count), level.TotalEnemyCount);
-            Assert.True(level.TotalEnemyCount > 0);
+            Assert.Equal(20, level.TotalEnemyCount);
             Assert.Equal(TimeSpan.FromSeconds(120), level.LevelTime);
             Assert.All(level.Queue, q => Assert.Equal(1, q.SpeedMultipler));
         }

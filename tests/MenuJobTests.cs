@@ -123,6 +123,13 @@ namespace Game.Tests
             Assert.True(Active("ShopWindow"));
             Assert.Equal("Unlock", Text("ActiveWeaponButtonLabel"));
             Assert.Equal("20", Text("NumGem"));
+
+            // A won insane level is no map of the day, so map 1 stays.
+            Tap("InsaneButton");
+            Tap("PlayButton");
+            Result.Victory = Result.CompleteWindowShow = true;
+            Menu();
+            Assert.Equal(new[] { 1 }, Player.AvialebleLevels.Select(l => l.Id));
         }
 
         [Fact]

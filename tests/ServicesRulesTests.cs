@@ -29,6 +29,13 @@ namespace Game.Tests
             Engine.Run(0.2f);
             Assert.False(second.activeSelf);
             Assert.True(called);
+
+            // A pooled object destroyed (as by a scene change) is passed over by the name-only lookup.
+            var source = cache.GetGameObject("Beep");
+            cache.DisableObject(source);
+            Object.Destroy(source);
+            Engine.Frame();
+            Assert.True(cache.GetGameObject("Beep") != null);
         }
 
         static SoundManager Sound(params string[] clips)
