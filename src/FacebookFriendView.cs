@@ -58,6 +58,12 @@ public class FacebookFriendView:MonoBehaviour {
 		_friend.OnImageLoaded -= SetImage;
 	}
 	
+	void OnDestroy () {
+		// A view destroyed before its photo arrives (logout) leaves no handler on the friend.
+		if(_friend!=null)
+			_friend.OnImageLoaded -= SetImage;
+	}
+
 	void FixedUpdate () {
 		_sleepTime-=Time.fixedDeltaTime;
 

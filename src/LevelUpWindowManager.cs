@@ -28,7 +28,7 @@ public class LevelUpWindowManager : MonoBehaviour {
 	void Update(){
 		// Pays once per time the flag is set, then clears it. At level 5 it adds 350 money.
 		if(levelUpBool){
-			moneyCount.text = (PlayerInformation.SharedInformation.Level * 1000).ToString();
+			moneyCount.text = (300 + PlayerInformation.SharedInformation.Level * 10).ToString();
 			PlayerInformation.SharedInformation.Money += 300 + PlayerInformation.SharedInformation.Level * 10;
 			levelUpBool = false;
 		}

@@ -113,6 +113,7 @@ namespace Game.Tests
             Assert.True(map.Find("1").gameObject.activeSelf && !map.Find("3").gameObject.activeSelf);
             Assert.False(Active("GameplayHelp"));
             Assert.True(Active("LevelUpWindow"));
+            Assert.Equal("330", Text("LevelUpMoney"));
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Assert.Equal(1830, PlayerPrefs.GetInt("Player_Money"));
             Assert.Equal("1<:>0!", PlayerPrefs.GetString("Player_AvialebleLevel"));
@@ -154,6 +155,10 @@ namespace Game.Tests
             Assert.Equal(2000 - 800, Player.Money);
             Assert.Equal(1, carbine.Level);
             Assert.Equal("13.2", Text("CurrentDamage"));
+            Assert.Equal(carbine.GetLevelInformation(1).Damage, Player.CurrentWeapon.Damage);
+            Player.Money = 5000;
+            Tap("NewUpgradeButton");
+            Assert.Equal(carbine.GetLevelInformation(2).Damage, Player.CurrentWeapon.Damage);
         }
 
         [Fact]

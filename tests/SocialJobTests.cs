@@ -82,6 +82,18 @@ namespace Game.Tests
             Tap("FacebookLoginButton");
             Assert.Equal(7, Views().Length);
             Assert.Equal(65 + 50, Player.Gem);
+
+            // The menu opened again starts logged in: logout and login still work, for an account that shares a
+            // birthday without its year, then none.
+            Menu();
+            Tap("FacebookLogoutButton");
+            File.WriteAllText(FacebookAndroid.AccountFile, File.ReadAllText(FacebookAndroid.AccountFile).Replace("04/17/1990", "04/17"));
+            Tap("FacebookLoginButton");
+            Assert.Equal(7, Views().Length);
+            Tap("FacebookLogoutButton");
+            File.WriteAllText(FacebookAndroid.AccountFile, File.ReadAllText(FacebookAndroid.AccountFile).Replace("\"birthday\": \"04/17\", ", ""));
+            Tap("FacebookLoginButton");
+            Assert.Equal(new[] { "1990", "1990", "?", "?" }, GA.Events.Where(e => e.StartsWith("User")).Select(e => e.Split(' ')[3]));
         }
 
         [Fact]
@@ -90,6 +102,8 @@ namespace Game.Tests
             Account(1, 0);
             Menu();
             Tap("FacebookLoginButton");
+            Tap("FriendView");
+            Tap("FriendsHelpCloseButton");
             Tap("FriendView");
             Assert.True(Active("FriendsHelpWindow"));
             Assert.Equal(LanguageManager.GetText("_friendTakeText"), Text("FriendsHelpText"));

@@ -42,6 +42,14 @@ namespace Game.Tests
 
             SocialHelper.CheckAction(false, () => ran += 10);
             Assert.Equal(11, ran);
+
+            // A repeated sign-in runs no earlier action again; a new sign-in pushes the saved progress once.
+            GoogleGamesBinding.DoSignIn();
+            Assert.Equal(11, ran);
+            Assert.Equal(3, ServiceSteps(id));
+            GoogleGamesBinding.ResetService();
+            SocialHelper.CheckAction(true, null);
+            Assert.Equal(3, ServiceSteps(id));
         }
 
         [Fact]

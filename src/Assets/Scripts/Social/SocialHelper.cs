@@ -59,10 +59,13 @@ namespace Assets.Scripts.Social
 			// action.
 			if((forcedAuth && !IsInitialized) || (!IsInitialized && !IsUserRejected))
 			{
-				// These handlers are added on every call and never removed, so each later sign-in
-				// result runs every callback registered so far.
-				GoogleGamesManager.OnSignInSucceeded += () => 
+				// This call's two handlers remove each other on the first sign-in result, so a later
+				// sign-in does not run this call's action again.
+				Action onSucceeded = null, onFailed = null;
+				GoogleGamesManager.OnSignInSucceeded += onSucceeded = () => 
 				{
+					GoogleGamesManager.OnSignInSucceeded -= onSucceeded;
+					GoogleGamesManager.OnSignInFailed -= onFailed;
 					if(onAuth!=null)
 						onAuth();
 
@@ -72,8 +75,10 @@ namespace Assets.Scripts.Social
 					UnlockAchievement();
 				};
 
-				GoogleGamesManager.OnSignInFailed +=()=>
+				GoogleGamesManager.OnSignInFailed += onFailed = ()=>
 				{
+					GoogleGamesManager.OnSignInSucceeded -= onSucceeded;
+					GoogleGamesManager.OnSignInFailed -= onFailed;
 					IsUserRejected = true;
 				};
 
@@ -92,8 +97,12 @@ namespace Assets.Scripts.Social
 
 		private static void UnlockAchievement()
 		{
-			GoogleGamesManager.OnAchievementsLoaded += (int arg1, List<GoogleAchievement> arg2) => 
+			// Removed when it runs: a handler left from an earlier sign-in would push the same surplus
+			// again on each later load.
+			Action<int, List<GoogleAchievement>> onLoaded = null;
+			GoogleGamesManager.OnAchievementsLoaded += onLoaded = (int arg1, List<GoogleAchievement> arg2) => 
 			{
+				GoogleGamesManager.OnAchievementsLoaded -= onLoaded;
 				foreach(SocialAchievement ach in SocialAchievement.Achievements)
 				{
 

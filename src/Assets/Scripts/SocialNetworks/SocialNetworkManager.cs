@@ -194,9 +194,9 @@ namespace Assets.Scripts.SocialNetworks
 					
 					string birthdayTmpS = objDict["birthday"] as String;
 					Debug.Log(birthdayTmpS);
-					// Expects MM/dd/yyyy; a missing or partial birthday makes this throw inside
-					// the callback.
-					var birthdayTmp = DateTime.ParseExact(birthdayTmpS,"MM/dd/yyyy",null,DateTimeStyles.AllowWhiteSpaces);
+					// Expects MM/dd/yyyy; a missing birthday or one without a year sends no birth year.
+					DateTime birthdayTmp;
+					bool hasBirthYear = DateTime.TryParseExact(birthdayTmpS,"MM/dd/yyyy",null,DateTimeStyles.AllowWhiteSpaces,out birthdayTmp);
 					var friendsObj = objDict["friends"] as IDictionary;
 					var friends = friendsObj["data"] as IList;
 					Debug.Log(friends.Count);
@@ -204,7 +204,7 @@ namespace Assets.Scripts.SocialNetworks
 
 					// Only the birth year and friend count are passed to analytics.
 					GA.API.User.NewUser(gender,
-					                    birthdayTmp.Year,
+					                    hasBirthYear ? birthdayTmp.Year : (int?)null,
 					                    friends.Count);
 
 					string email = objDict["email"] as String;
