@@ -52,8 +52,11 @@ namespace Assets.Scripts.SocialNetworks
 
 		public void ImageDownloaded()
 		{
-			// Throws if no handler is subscribed.
-			OnImageLoaded();
+			// A photo that arrives after its view is gone has no handler to call.
+			if (OnImageLoaded != null)
+			{
+				OnImageLoaded();
+			}
 		}
 
 		public static void LoadFriends(object obj)
