@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using Assets.Scripts.IAP;
 using UnityEngine;
 
 namespace Assets.Scripts.Gameplay.Modes
@@ -16,6 +18,9 @@ namespace Assets.Scripts.Gameplay.Modes
         public Transform Target;
 
         private bool _isShowCurtain;
+        // The purchase handlers a mode adds in Start.
+        protected Action<string> _purchasingError;
+        protected Action<PurchaseInformation> _purchased;
         public abstract void EnemyDead(GameObject enemyObject);
         public abstract void PlayerDead();
         public abstract void ObjectTriggered(GameObject gameObject);
@@ -23,6 +28,16 @@ namespace Assets.Scripts.Gameplay.Modes
         public abstract void LevelFailed();
         public abstract void LevelComplete();
         public abstract void AddTime();
+
+        /// <summary>
+        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
+        /// level that is gone.
+        /// </summary>
+        private void OnDestroy()
+        {
+            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
+            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
+        }
 
         /// <summary>
         /// Fades the curtain in over about three seconds and leaves it up. No menu load follows.

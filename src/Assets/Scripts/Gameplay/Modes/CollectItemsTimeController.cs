@@ -26,8 +26,6 @@ namespace Assets.Scripts.Gameplay.Modes
         private bool _isCompleted;
         private int _killedEnemy;
         private bool _timeSound;
-        private Action<string> _purchasingError;
-        private Action<PurchaseInformation> _purchased;
 
         private void Awake()
         {
@@ -81,16 +79,6 @@ namespace Assets.Scripts.Gameplay.Modes
                     UnityEngine.Time.timeScale = 1f;
                 }
             };
-        }
-
-        /// <summary>
-        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
-        /// level that is gone.
-        /// </summary>
-        private void OnDestroy()
-        {
-            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
-            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
         }
 
         public void FixedUpdate()

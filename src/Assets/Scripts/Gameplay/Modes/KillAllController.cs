@@ -19,8 +19,6 @@ namespace Assets.Scripts.Gameplay.Modes
         private int _killedEnemy;
         private DateTime startTime;
         private bool _isCompleted;
-        private Action<string> _purchasingError;
-        private Action<PurchaseInformation> _purchased;
 
         private void Awake()
         {
@@ -59,16 +57,6 @@ namespace Assets.Scripts.Gameplay.Modes
                     UnityEngine.Time.timeScale = 1f;
                 }
             };
-        }
-
-        /// <summary>
-        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
-        /// level that is gone.
-        /// </summary>
-        private void OnDestroy()
-        {
-            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
-            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
         }
 
         /// <summary>

@@ -21,8 +21,6 @@ namespace Assets.Scripts.Gameplay.Modes
         private DateTime startTime;
         private bool _isCompleted;
         private bool _timeSound;
-        private Action<string> _purchasingError;
-        private Action<PurchaseInformation> _purchased;
 
         private void Awake()
         {
@@ -70,16 +68,6 @@ namespace Assets.Scripts.Gameplay.Modes
                     UnityEngine.Time.timeScale = 1f;
                 }
             };
-        }
-
-        /// <summary>
-        /// Removes the purchase handlers added in Start, so a later purchase does not reach a
-        /// level that is gone.
-        /// </summary>
-        private void OnDestroy()
-        {
-            IAPManager.PurchaseManager.OnItemPurchasingError -= _purchasingError;
-            IAPManager.PurchaseManager.OnItemPurchased -= _purchased;
         }
 
         public void FixedUpdate()
