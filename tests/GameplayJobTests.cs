@@ -73,7 +73,7 @@ namespace Game.Tests
     public class GameplayJobTests : Gameplay
     {
         [Fact]
-        public void G1_SurviveIsWonWhenTheClockEndsAndTheMenuCreditsIt()
+        public void SurviveIsWonWhenTheClockEndsAndTheMenuCreditsIt()
         {
             var player = Play(0);
             Engine.Run(1.5f);
@@ -101,7 +101,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G2_KillAllHasNoClockCountsTheKillsAndTheLastOneWins()
+        public void KillAllHasNoClockCountsTheKillsAndTheLastOneWins()
         {
             Play(1);
             var total = new LevelGenerator(GameType.KillAll, 0).GenerateLevel().TotalEnemyCount;
@@ -117,7 +117,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G3_KillAllTimeOpensTheReviveWindowWhenTheClockEnds()
+        public void KillAllTimeOpensTheReviveWindowWhenTheClockEnds()
         {
             var player = Play(2);
             Engine.Run(1.5f);
@@ -133,7 +133,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G4_CollectTargetsAtTheirPointsFollowingTheArrow()
+        public void CollectTargetsAtTheirPointsFollowingTheArrow()
         {
             var player = Play(3);
             var points = Find<SpawnerScript>().TargetSpawnPoint;
@@ -160,7 +160,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G5_JoysticksMoveTurnAndPitchWithinTheLimitAndAimZooms()
+        public void JoysticksMoveTurnAndPitchWithinTheLimitAndAimZooms()
         {
             var player = Play(1);
             var body = player.transform;
@@ -190,7 +190,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G6_HoldingAimFiresAndHitsAndTheReloadButtonReloads()
+        public void HoldingAimFiresAndHitsAndTheReloadButtonReloads()
         {
             var player = Play(1);
             var clip = GameObject.Find("AmmoBar").GetComponent<tk2dClippedSprite>();
@@ -227,7 +227,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G7_EnemiesTakeTheSpawnMultipliersWalkUpAttackAndDie()
+        public void EnemiesTakeTheSpawnMultipliersWalkUpAttackAndDie()
         {
             var player = Play(1);
             BaseAIEnemyController enemy = null;
@@ -252,7 +252,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G8_PickupsHealAddAmmoUpToTheCapAndANewBoxComes()
+        public void PickupsHealAddAmmoUpToTheCapAndANewBoxComes()
         {
             PlayerPrefs.SetInt("Player_BulletCount", 2980);
             var player = Play(1);
@@ -277,7 +277,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G9_FirstAidSpendsAKitHealsAndSavesAndWithNoneOpensTheShop()
+        public void FirstAidSpendsAKitHealsAndSavesAndWithNoneOpensTheShop()
         {
             PlayerPrefs.SetInt("Player_MedecineCount", 1);
             var player = Play(1);
@@ -295,7 +295,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G10_DeathSlowsTimeOpensTheLoseWindowReviveIsUnpaidAndLoseFails()
+        public void DeathSlowsTimeOpensTheLoseWindowReviveIsUnpaidAndLoseFails()
         {
             var player = Play(1);
             Assert.True(Engine.RunUntil(() => player.IsDead, 90));
@@ -316,7 +316,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G11_TheShopPausesItsUnpaidBuyShowsTheErrorAndResumesAndCloseCloses()
+        public void TheShopPausesItsUnpaidBuyShowsTheErrorAndResumesAndCloseCloses()
         {
             PlayerPrefs.SetInt("Player_BulletCount", 0);
             Play(1);
@@ -337,7 +337,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G12_ActiveBuffsOfTheProfileAreAppliedWithTheirSprites()
+        public void ActiveBuffsOfTheProfileAreAppliedWithTheirSprites()
         {
             Func<DateTime, string> time = t => t.ToString("yyyy-MM-dd HH:mm:ss");
             // All six bought now, and one bought two hours ago, which has run out.
@@ -356,7 +356,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G13_EnemiesLevelTestLogsTheFirstSurviveLevelOfEachKind()
+        public void EnemiesLevelTestLogsTheFirstSurviveLevelOfEachKind()
         {
             Play(0);
             var lines = new List<string>();

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The menu and loading jobs (M1-M9) and the ones used everywhere (E1-E3), driven as the player does.</summary>
+    /// <summary>The menu and loading jobs and the ones used everywhere, driven as the player does.</summary>
     public class MenuJobTests : World
     {
         internal static PlayerInformation Player { get { return PlayerInformation.SharedInformation; } }
@@ -44,7 +44,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M1_TheDayShowsItsMapsAndAPointPlaysItsLevel()
+        public void TheDayShowsItsMapsAndAPointPlaysItsLevel()
         {
             Menu();
             var maps = Player.AvialebleLevels;
@@ -73,7 +73,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M2_LoadingShowsATipUnlessAResultIsPending()
+        public void LoadingShowsATipUnlessAResultIsPending()
         {
             Result.TargetLevelName = "0-1";
             Time.timeScale = 0.1f;
@@ -95,7 +95,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M3_AWonLevelIsCreditedSavedAndRaisesTheLevel()
+        public void AWonLevelIsCreditedSavedAndRaisesTheLevel()
         {
             PlayerPrefs.SetInt("Player_Level", 2);
             PlayerPrefs.SetInt("Player_ExpPoints", 10990);
@@ -134,7 +134,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M4_TheShopUnlocksBuysEquipsAndUpgradesAWeapon()
+        public void TheShopUnlocksBuysEquipsAndUpgradesAWeapon()
         {
             Menu();
             Tap("ShopButton");
@@ -169,7 +169,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M5_TalentsArePendingUntilAppliedAndResetRefundsThem()
+        public void TalentsArePendingUntilAppliedAndResetRefundsThem()
         {
             PlayerPrefs.SetInt("Player_TalentsPoints", 2);
             Menu();
@@ -194,7 +194,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M6_ABuffIsBoughtOnceItsTimerRestartsAndItsTimeLeftShows()
+        public void ABuffIsBoughtOnceItsTimerRestartsAndItsTimeLeftShows()
         {
             Menu();
             Tap("ShopButton");
@@ -219,7 +219,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M7_AMoneyPackGoesToBillingWhichAnswersUnpaid()
+        public void AMoneyPackGoesToBillingWhichAnswersUnpaid()
         {
             Menu();
             Tap("ShopButton");
@@ -234,7 +234,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M8_TheProfileIsReadBackAfterARestart()
+        public void TheProfileIsReadBackAfterARestart()
         {
             Menu();
             Tap("ShopButton");
@@ -254,7 +254,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M9_TheFriendWalksToAPointAndTheMapDragStaysInBounds()
+        public void TheFriendWalksToAPointAndTheMapDragStaysInBounds()
         {
             Menu();
             var friend = GameObject.Find("WalkingFriend").transform;
@@ -279,7 +279,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E1_ALevelPlaysTheGameSequenceAndEffectsOverIt()
+        public void ALevelPlaysTheGameSequenceAndEffectsOverIt()
         {
             Menu();
             Tap("InsaneButton");
@@ -298,7 +298,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E2_TheDailyGiftShowsOnTheStatusBarForItsSeconds()
+        public void TheDailyGiftShowsOnTheStatusBarForItsSeconds()
         {
             PlayerPrefs.SetString("Player_LastBonusTime", "2000-01-01 00:00:00");
             Menu();
@@ -312,7 +312,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E3_MenuPurchasesReachAnalytics()
+        public void MenuPurchasesReachAnalytics()
         {
             Menu();
             Tap("InsaneButton");

@@ -8,7 +8,7 @@ using static Game.Tests.MenuJobTests;
 
 namespace Game.Tests
 {
-    /// <summary>Google Play sign-in and progress (S1), Facebook friends (S2) and their help (S3), from the menu.</summary>
+    /// <summary>Google Play sign-in and progress, Facebook friends and their help, from the menu.</summary>
     public class SocialJobTests : World, IDisposable
     {
         static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR42mNwAAAAQgBBhL+OYgAAAABJRU5ErkJggg==");
@@ -42,7 +42,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S1_TheMenuSignsInPushesSavedProgressAndKeepsNewKills()
+        public void TheMenuSignsInPushesSavedProgressAndKeepsNewKills()
         {
             const string kills = "com.pririrex.toyspatrol.achievement.10kills";
             var id = SocialAchievement.Achievements.First(a => a.SharedId == kills).Id;
@@ -62,7 +62,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S2_LoginPaysOnceAndShowsInstalledFriendsWithPhotosUntilLogout()
+        public void LoginPaysOnceAndShowsInstalledFriendsWithPhotosUntilLogout()
         {
             Account(9, 2);
             Menu();
@@ -97,7 +97,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S3_AFriendSharesABuffThenSleepsAnHour()
+        public void AFriendSharesABuffThenSleepsAnHour()
         {
             Account(1, 0);
             Menu();
