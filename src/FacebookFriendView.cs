@@ -29,17 +29,17 @@ public class FacebookFriendView:MonoBehaviour {
 		_friend = friend;
 
 		// The key holds the time the cooldown started, as yyyy-MM-dd HH:mm:ss in local time.
-		var isFriendAccept = PlayerPrefs.GetString("FacebookFriendSleep_"+_friend.Id,string.Empty);
+		var sleepStartText = PlayerPrefs.GetString("FacebookFriendSleep_"+_friend.Id,string.Empty);
 
-		if(!(string.IsNullOrEmpty(isFriendAccept)))
+		if(!(string.IsNullOrEmpty(sleepStartText)))
 		{
-			var sleepDown = System.DateTime.ParseExact(isFriendAccept, 
+			var sleepStart = System.DateTime.ParseExact(sleepStartText, 
 			                                   "yyyy-MM-dd HH:mm:ss", 
 			                                   null,
 			                                   System.Globalization.DateTimeStyles.AllowWhiteSpaces);
 
 			// One-hour cooldown: started 1500 seconds ago leaves 2100 seconds.
-			_sleepTime = 3600 - (float)(DateTime.Now - sleepDown).TotalSeconds;
+			_sleepTime = 3600 - (float)(DateTime.Now - sleepStart).TotalSeconds;
 		}
 
 

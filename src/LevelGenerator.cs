@@ -107,7 +107,7 @@ public class LevelGenerator
         // Rescaling by maximum / total makes the second pass sum to about maximum, give or take
         // rounding.
         var devider = (maximum / total);
-        var sum1 = 0;
+        var queuedCount = 0;
         for (var i = 0; i < 10; i++)
         {
             var type = (EnemyType) i;
@@ -137,15 +137,15 @@ public class LevelGenerator
                     waveCount = remainder;
                 }
 
-                sum1 += waveCount;
+                queuedCount += waveCount;
 
                 // Health is linear up to Dificult 7 and quadratic above it. Both formulas give 20
                 // at 7, so health never jumps.
-                var s = 18f * Dificult / 7f + 2f;
+                var healthMultipler = 18f * Dificult / 7f + 2f;
 
                 if (Dificult > 7)
                 {
-                    s = 14f * Dificult * Dificult / 345f + 382f * Dificult / 345f + 10.26087f;
+                    healthMultipler = 14f * Dificult * Dificult / 345f + 382f * Dificult / 345f + 10.26087f;
                 }
 
                 level.Queue.Add(new EnemyLevelQueue
@@ -155,7 +155,7 @@ public class LevelGenerator
                     Count = waveCount,
                     SpeedMultipler = 3,
                     DamageMultipler = Dificult * Dificult / 900f + 10,
-                    HealthMultipler = s
+                    HealthMultipler = healthMultipler
                 });
             }
         }
@@ -234,7 +234,7 @@ public class LevelGenerator
         }
 
         var devider = (maximum / total);
-        var sum1 = 0;
+        var queuedCount = 0;
         for (var i = 0; i < 10; i++)
         {
             var type = (EnemyType) i;
@@ -261,12 +261,12 @@ public class LevelGenerator
                     waveCount = remainder;
                 }
 
-                sum1 += waveCount;
+                queuedCount += waveCount;
 
-                var s = 18f * Dificult / 7f + 2f;
+                var healthMultipler = 18f * Dificult / 7f + 2f;
                 if (Dificult > 7)
                 {
-                    s = (14f * Dificult * Dificult) / 345f + (382f * Dificult) / 345f + 10.26087f;
+                    healthMultipler = (14f * Dificult * Dificult) / 345f + (382f * Dificult) / 345f + 10.26087f;
                 }
                 
 
@@ -278,15 +278,15 @@ public class LevelGenerator
                     Count = waveCount,
                     SpeedMultipler = 1,
                     DamageMultipler = Dificult * Dificult / 900f + 10,
-                    HealthMultipler = s
+                    HealthMultipler = healthMultipler
                 });
             }
         }
 
         // Only kill-all sets this total, and it counts what was queued.
-        level.TotalEnemyCount = sum1;
+        level.TotalEnemyCount = queuedCount;
 
-        Debug.Log(sum1);
+        Debug.Log(queuedCount);
 
         stopwatch.Stop();
         Debug.Log(stopwatch.Elapsed.ToString());

@@ -161,13 +161,13 @@ public class ShopWindowManagerVol2 : MonoBehaviour
         UpdateWeaponContent(id);
     }
 
-    private void UpdateWeaponContent(int i)
+    private void UpdateWeaponContent(int id)
     {
         // An owned weapon shows its stats at its current level; otherwise it falls back to the
         // base catalogue entry.
-        WeaponInformation w = GetWeaponIfIHave (i);
+        WeaponInformation w = GetWeaponIfIHave (id);
         if (w == null)
-            w = GetWeaponThihID(i);
+            w = GetWeaponThihID(id);
         selectedWeapon = w;
 
         Debug.Log ("selected weapon id = " + selectedWeapon.Id);

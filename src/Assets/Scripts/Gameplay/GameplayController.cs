@@ -103,10 +103,10 @@ namespace Assets.Scripts.Gameplay
 
             GA.API.Design.NewEvent("Gameplay:StartLevel:" + Application.loadedLevelName + ":" + TemporaryInformation.SharedInformation.GameType + ":" + TemporaryInformation.SharedInformation.DificultLevel);
 
-            var testValue = new Dictionary<string, string>();
-            testValue.Add("Level", Application.loadedLevelName);
-            testValue.Add("GameType", TemporaryInformation.SharedInformation.GameType.ToString());
-            testValue.Add("Dificult", TemporaryInformation.SharedInformation.DificultLevel.ToString());
+            var analyticsParamaters = new Dictionary<string, string>();
+            analyticsParamaters.Add("Level", Application.loadedLevelName);
+            analyticsParamaters.Add("GameType", TemporaryInformation.SharedInformation.GameType.ToString());
+            analyticsParamaters.Add("Dificult", TemporaryInformation.SharedInformation.DificultLevel.ToString());
 
             switch (TemporaryInformation.SharedInformation.GameType)
             {
@@ -142,7 +142,7 @@ namespace Assets.Scripts.Gameplay
 
         void OnIAP(PurchaseInformation obj)
         {
-            var testValue = new Dictionary<string, string>();
+            var analyticsParamaters = new Dictionary<string, string>();
             if (obj.ItemId == "com.pririrex.toyspatrol.revive")
             {
                 SharedModeController.AddTime();
@@ -162,9 +162,9 @@ namespace Assets.Scripts.Gameplay
                 playerController.Reset();
 
                 GA.API.Business.NewEvent("BuyInGame:Revive", "USD", 99);
-                testValue.Add("Type", "Revive");
-                testValue.Add("Count", "1");
-                testValue.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
+                analyticsParamaters.Add("Type", "Revive");
+                analyticsParamaters.Add("Count", "1");
+                analyticsParamaters.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
             }
 
             if (obj.ItemId == "com.pririrex.toyspatrol.firstaid0")
@@ -175,9 +175,9 @@ namespace Assets.Scripts.Gameplay
 
                 GA.API.Business.NewEvent("BuyInGame:FirstAid0", "USD", 99);
 
-                testValue.Add("Type", "FirstAid");
-                testValue.Add("Count", "1");
-                testValue.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
+                analyticsParamaters.Add("Type", "FirstAid");
+                analyticsParamaters.Add("Count", "1");
+                analyticsParamaters.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
             }
 
             if (obj.ItemId == "com.pririrex.toyspatrol.firstaid1")
@@ -185,9 +185,9 @@ namespace Assets.Scripts.Gameplay
                 PlayerInformation.SharedInformation.MedecineCount += 3;
                 GA.API.Business.NewEvent("BuyInGame:FirstAid1", "USD", 99);
 
-                testValue.Add("Type", "FirstAid");
-                testValue.Add("Count", "3");
-                testValue.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
+                analyticsParamaters.Add("Type", "FirstAid");
+                analyticsParamaters.Add("Count", "3");
+                analyticsParamaters.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
             }
 
             if (obj.ItemId == "com.pririrex.toyspatrol.ammo0")
@@ -202,9 +202,9 @@ namespace Assets.Scripts.Gameplay
 
                 GA.API.Business.NewEvent("BuyInGame:Ammo0", "USD", 99);
 
-                testValue.Add("Type", "Ammo");
-                testValue.Add("Count", "1");
-                testValue.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
+                analyticsParamaters.Add("Type", "Ammo");
+                analyticsParamaters.Add("Count", "1");
+                analyticsParamaters.Add("Dificult", PlayerInformation.SharedInformation.CompletedLevelsCount + "");
             }
 
             // Runs for every purchase callback, including ids not handled above.

@@ -32,11 +32,11 @@ namespace Assets.Scripts.Social
 
         public static void SaveAchievements()
         {
-            string unityPlusString = "Gems 0 (Angry Warrior Fantssy Slasher)";
-            var bracketIndex = unityPlusString.IndexOf('(');
+            string itemTitle = "Gems 0 (Angry Warrior Fantssy Slasher)";
+            var bracketIndex = itemTitle.IndexOf('(');
             if (bracketIndex >= 0)
-                unityPlusString = unityPlusString.Remove(bracketIndex);
-            Debug.Log(unityPlusString);
+                itemTitle = itemTitle.Remove(bracketIndex);
+            Debug.Log(itemTitle);
         }
     }
 }

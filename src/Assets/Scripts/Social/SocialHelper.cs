@@ -21,10 +21,10 @@ namespace Assets.Scripts.Social
 			get
 			{
 				// Stored as 0 or 1 in PlayerPrefs; a missing key reads as not declined.
-				bool isOk = Convert.ToBoolean (PlayerPrefs.GetInt ("SocialHelper_Rejected", 0));
+				bool isRejected = Convert.ToBoolean (PlayerPrefs.GetInt ("SocialHelper_Rejected", 0));
 
-				Debug.Log("Rejected: "+isOk);
-				return isOk;
+				Debug.Log("Rejected: "+isRejected);
+				return isRejected;
 			}
 			set
 			{

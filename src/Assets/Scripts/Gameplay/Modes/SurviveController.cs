@@ -44,7 +44,7 @@ namespace Assets.Scripts.Gameplay.Modes
 
             // The first ammo box comes after 5 seconds. After that a new one is requested on each
             // pickup in BonusTriggered.
-            StartCoroutine(ActionPause(SpawnAmmoBoxEvery20s, 5f));
+            StartCoroutine(ActionPause(SpawnAmmoBox, 5f));
 
             IAPManager.PurchaseManager.OnItemPurchasingError += _purchasingError = obj =>
             {
@@ -79,11 +79,11 @@ namespace Assets.Scripts.Gameplay.Modes
                 return;
             }
             Time -= UnityEngine.Time.fixedDeltaTime;
-            var formatted = TimeSpan.FromSeconds(Time);
-            if (_prevTime != formatted.Seconds && Time >= 0)
+            var span = TimeSpan.FromSeconds(Time);
+            if (_prevTime != span.Seconds && Time >= 0)
             {
-                _prevTime = formatted.Seconds;
-                var fo = String.Format("{0:D2}:{1:D2}", formatted.Minutes, formatted.Seconds);
+                _prevTime = span.Seconds;
+                var fo = String.Format("{0:D2}:{1:D2}", span.Minutes, span.Seconds);
                 _timeText.text = fo;
             }
             if (Time <= 0)
@@ -144,7 +144,7 @@ namespace Assets.Scripts.Gameplay.Modes
             action.Invoke();
         }
 
-        private void SpawnAmmoBoxEvery20s()
+        private void SpawnAmmoBox()
         {
             StartCoroutine(Spawner.SpawnBonus(new BonusSpawnInformation { PrefabName = "AmmoBox", Bonus = 50, BusyTime = 80 }));
         }

@@ -146,45 +146,45 @@ namespace Assets.Scripts.Gameplay.Weapon
             }
         }
 
-        private void GunModes(bool index0, bool index1, bool index2)
+        private void GunModes(bool singleShoot, bool burstAuto, bool fullAuto)
         {
-            if (index0)
+            if (singleShoot)
             {
                 Modes = BitOn(Modes, 0);
             }
-            if (index1)
+            if (burstAuto)
             {
                 Modes = BitOn(Modes, 1);
             }
-            if (index2)
+            if (fullAuto)
             {
                 Modes = BitOn(Modes, 2);
             }
         }
 
-        private int BitOn(int index0, int index1)
+        private int BitOn(int modes, int bit)
         {
-            return index0 | (1 << index1);
+            return modes | (1 << bit);
         }
 
         /// <summary>
         /// Returns 0 or 1.
         /// </summary>
-        private int BitRead(int modes, int B)
+        private int BitRead(int modes, int bit)
         {
-            return (modes & (1 << B)) >> B;
+            return (modes & (1 << bit)) >> bit;
         }
 
         /// <summary>
         /// Switches only to an enabled mode. The requested index is returned either way.
         /// </summary>
-        private int ChangeGunMode(int index0)
+        private int ChangeGunMode(int mode)
         {
-            if (BitRead(Modes, index0) == 1)
+            if (BitRead(Modes, mode) == 1)
             {
-                CurrentMode = index0;
+                CurrentMode = mode;
             }
-            return index0;
+            return mode;
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace Assets.Scripts.Gameplay.Weapon
 
         public override void AddAmmo(int count)
         {
-	        int temp = AmmoCount;
+	        int previousAmmo = AmmoCount;
             // Reserve is capped at MaxBulletCount. For example, max 300, reserve 280, add 50 gives
             // 300.
             if (PlayerInformation.SharedInformation.MaxBulletCount - AmmoCount > count)
@@ -248,7 +248,7 @@ namespace Assets.Scripts.Gameplay.Weapon
 
 	        // From an empty reserve, the IsReloading flag left by an empty clip is cleared so the
 	        // reload isn't skipped.
-	        if (temp == 0)
+	        if (previousAmmo == 0)
 	        {
 		        IsReloading = false;
 		        Reload();

@@ -2,10 +2,10 @@ using UnityEngine;
 namespace Assets.Scripts.Gameplay.Weapon
 {
     /// <summary>
-    /// Carries a shot to where it lands. sender is the layer mask used for the hit test.
+    /// Carries a shot to where it lands. layerMask holds the layers the hit test can hit.
     /// </summary>
     public abstract class BaseWeaponTransporter : BaseGameObject
     {
-        public abstract void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask sender, float baseDamage, float criticalHitChance, float criticalHitMultipler);
+        public abstract void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask layerMask, float baseDamage, float criticalHitChance, float criticalHitMultipler);
     }
 }

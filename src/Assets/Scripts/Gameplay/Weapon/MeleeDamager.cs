@@ -24,10 +24,10 @@ namespace Assets.Scripts.Gameplay.Weapon
         public override void Damage(BaseDamageReciever reciever, float baseDamage, float criticalHitChance, float criticalHitMultipler)
         {
             float damage = baseDamage;
-            // a is random in [0, 1-criticalHitChance], rounded to 2 places, and a hit is critical
-            // when a is at most 0.08. Chance 0 gives about 8%, and chance 0.9 gives about 80%.
-            double a = System.Math.Round(UnityEngine.Random.Range(0, 1.0f - criticalHitChance), 2);
-            if (a <= 0.08)
+            // critChance is random in [0, 1-criticalHitChance], rounded to 2 places, and a hit is
+            // critical when it is at most 0.08. Chance 0 gives about 8%, and chance 0.9 gives about 80%.
+            double critChance = System.Math.Round(UnityEngine.Random.Range(0, 1.0f - criticalHitChance), 2);
+            if (critChance <= 0.08)
             {
                 damage *= criticalHitMultipler;
             }

@@ -6,14 +6,14 @@ namespace Assets.Scripts.Gameplay.Weapon
     /// </summary>
     public class MeleeTransporter : BaseWeaponTransporter
     {
-        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask sender,
+        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask layerMask,
             float baseDamage, float criticalHitChance, float criticalHitMultipler)
         {
             RaycastHit hit;
             Physics.Raycast(startPosition,
                                 direction,
                                 out hit, 100.0f,
-                                sender.value);
+                                layerMask.value);
             // Nothing hit means no damage and no effect.
             if (hit.transform == null)
             {

@@ -23,7 +23,7 @@ namespace Assets.Scripts.Gameplay.Weapon
         float baseDamage, criticalHitChance, criticalHitMultipler;
         BaseWeaponDamager damager;
 
-        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask sender,
+        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask layerMask,
             float baseDamage, float criticalHitChance, float criticalHitMultipler)
         {
             this.baseDamage = baseDamage;

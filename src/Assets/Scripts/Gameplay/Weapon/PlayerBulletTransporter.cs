@@ -6,13 +6,13 @@ namespace Assets.Scripts.Gameplay.Weapon
     {
         public GameObject Traser;
 
-        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask sender, float baseDamage, float criticalHitChance, float criticalHitMultipler)
+        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask layerMask, float baseDamage, float criticalHitChance, float criticalHitMultipler)
         {
             // Counted before the raycast, so misses count as shots too.
             TemporaryInformation.SharedInformation.ShootsCount += 1;
 
             RaycastHit hit;
-            Physics.Raycast(startPosition, direction, out hit, 100f, (int)sender);
+            Physics.Raycast(startPosition, direction, out hit, 100f, layerMask);
 
             // The tracer goes to the hit point, or 100 units along the shot on a miss.
             if (Traser != null)

@@ -8,13 +8,13 @@ namespace Assets.Scripts.Gameplay.Weapon
 
         /// <summary>
         /// The blast ignores direction and centres on the start point. Only colliders on layers in
-        /// sender are searched.
+        /// layerMask are searched.
         /// </summary>
-        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask sender, float baseDamage, float criticalHitChance, float criticalHitMultipler)
+        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask layerMask, float baseDamage, float criticalHitChance, float criticalHitMultipler)
         {
             damager.Hit(startPosition, null);
 
-            var colliders = Physics.OverlapSphere(startPosition, HitRadius, sender);
+            var colliders = Physics.OverlapSphere(startPosition, HitRadius, layerMask);
 
             // Each collider is handled on its own, so an object with two colliders in range is
             // damaged twice. Every receiver rolls its own crit.

@@ -4,10 +4,10 @@ namespace Assets.Scripts.Gameplay.Weapon
 {
     public class TestBulletTransporter : BaseWeaponTransporter
     {
-        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask sender, float baseDamage, float criticalHitChance, float criticalHitMultipler)
+        public override void Shoot(Vector3 startPosition, Vector3 direction, BaseWeaponDamager damager, LayerMask layerMask, float baseDamage, float criticalHitChance, float criticalHitMultipler)
         {
             RaycastHit hit;
-            Physics.Raycast(startPosition, direction, out hit, 100f, (int)sender);
+            Physics.Raycast(startPosition, direction, out hit, 100f, layerMask);
 
             // Nothing was hit within 100 units.
             if (hit.transform == null)
