@@ -80,8 +80,7 @@ public class FacebookFriendView:MonoBehaviour {
 		if(_currentTime!=timeSpan.Seconds && _sleepTime >= 0)
 		{
 			_currentTime = timeSpan.Seconds;
-			string text=string.Format("{0:D2}:{1:D2}", timeSpan.Minutes,  timeSpan.Seconds);
-			TimerText.text = text;
+			TimerText.text = string.Format("{0:D2}:{1:D2}", timeSpan.Minutes,  timeSpan.Seconds);
 		}
 	}
 

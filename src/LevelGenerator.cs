@@ -52,8 +52,8 @@ public class LevelGenerator
         level.ExperienceProfit = (int)(Math.Sqrt(Dificult + 10f) * 100 +
                                         50);
         // Per-kill rewards. Dificult 4 gives 50 money and 40 experience.
-        level.MoneyMultipler = (float)(Math.Sqrt((double)Dificult) * 15 + 20);
-        level.ExperienceMultipler = (float)(Math.Sqrt((double)Dificult) * 15 + 10);
+        level.MoneyMultipler = (float)(Math.Sqrt(Dificult) * 15 + 20);
+        level.ExperienceMultipler = (float)(Math.Sqrt(Dificult) * 15 + 10);
 
         level.Queue = new List<EnemyLevelQueue>();
 
@@ -180,8 +180,8 @@ public class LevelGenerator
         level.ExperienceProfit = (int)(Math.Sqrt(Dificult + 10f) * 100 +
                                         50);
 
-        level.MoneyMultipler = (float)(Math.Sqrt((double)Dificult) * 15 + 20);
-        level.ExperienceMultipler = (float)(Math.Sqrt((double)Dificult) * 15 + 10);
+        level.MoneyMultipler = (float)(Math.Sqrt(Dificult) * 15 + 20);
+        level.ExperienceMultipler = (float)(Math.Sqrt(Dificult) * 15 + 10);
 
         level.Queue = new List<EnemyLevelQueue>();
 

@@ -63,8 +63,7 @@ public class ShopWindowManagerBuffs : MonoBehaviour {
             // At level 3 this gives 12000 - 3000 = 9000 coins.
             selectedBuff.Price = 4000 * PlayerInformation.SharedInformation.Level - 3000;
         }        
-        int a = selectedBuff.Price;
-        if (a < 0)
+        if (selectedBuff.Price < 0)
         {
             price.text = (-selectedBuff.Price).ToString();
             price.GetComponentInChildren<tk2dSprite>().SetSprite("gem1");

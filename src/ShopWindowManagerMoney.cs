@@ -88,8 +88,7 @@ public class ShopWindowManagerMoney : MonoBehaviour {
                 int premiumProfit = 1000000;
                 // A premium pack shows its profit and the fixed premium amount on lines separated
                 // by a blank line.
-                string premiumPriceProfit = ((int)selectedMoney.Profit) + "\n\n" + premiumProfit;
-                diskrtiption.text = premiumPriceProfit;
+                diskrtiption.text = selectedMoney.Profit + "\n\n" + premiumProfit;
                 break;
             default:
                 break;

@@ -108,7 +108,7 @@ public class ShopWindowManagerPersonal : MonoBehaviour
 		{
 			// This works out to 20 / Level, cut to an int and held to 1..5. Level 4 gives 5, level
 			// 10 gives 2 and level 30 gives 0, raised to 1.
-			int res = (int) (2*Mathf.Pow(((float) PlayerInformation.SharedInformation.Level)/10f, -1));
+			int res = (int) (2*Mathf.Pow(PlayerInformation.SharedInformation.Level/10f, -1));
 			
 			if(res < 1)
 				res = 1;
@@ -134,7 +134,7 @@ public class ShopWindowManagerPersonal : MonoBehaviour
 		{
 			// 0.03 / Level with a floor of 0.015. Level 1 gives 0.03 and every level from 2 up
 			// gives 0.015.
-			float res = (0.03f/ ((float)PlayerInformation.SharedInformation.Level));
+			float res = (0.03f/ PlayerInformation.SharedInformation.Level);
 			
 			if(res < 0.015f)
 				res = 0.015f;
@@ -150,7 +150,7 @@ public class ShopWindowManagerPersonal : MonoBehaviour
 		{
 			// 0.3 / Level with a floor of 0.1. Level 1 gives 0.3, level 2 gives 0.15 and level 3
 			// and up give 0.1.
-			float res = ((0.3f) / ((float) PlayerInformation.SharedInformation.Level));
+			float res = ((0.3f) / PlayerInformation.SharedInformation.Level);
 			
 			if(res < 0.1f)
 				res = 0.1f;
@@ -164,7 +164,7 @@ public class ShopWindowManagerPersonal : MonoBehaviour
 	{
 		if(PlayerInformation.SharedInformation.TalentsPoints > 0)
 		{
-			float res = ((0.3f) /((float)PlayerInformation.SharedInformation.Level));
+			float res = ((0.3f) /PlayerInformation.SharedInformation.Level);
 			
 			if(res < 0.1f)
 				res = 0.1f;

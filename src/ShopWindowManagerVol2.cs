@@ -235,8 +235,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
         if (IsUnlock (w)) {
         
             if (UnlockAndNotBuyed(w)) {
-                tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-                tm.text = LanguageManager.GetText("_buy");
+                activeWeapon.GetComponentInChildren<tk2dTextMesh>().text = LanguageManager.GetText("_buy");
                 // activeWeaponStatus selects the ClickActiveWeapon action: 0 unlock, 1 buy, 2
                 // equip.
                 activeWeaponStatus = 1;
@@ -248,8 +247,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
             
 
             } else {
-                tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-                tm.text = LanguageManager.GetText("_equip");
+                activeWeapon.GetComponentInChildren<tk2dTextMesh>().text = LanguageManager.GetText("_equip");
                 activeWeaponStatus = 2;
                 disk.gameObject.SetActive(false);
                 price.gameObject.SetActive(false);
@@ -258,8 +256,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
         
 
         } else if (w.RequiredLevel > PlayerInformation.SharedInformation.Level) {
-            tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-            tm.text = LanguageManager.GetText("_unlock");
+            activeWeapon.GetComponentInChildren<tk2dTextMesh>().text = LanguageManager.GetText("_unlock");
             activeWeaponStatus = 0;
             disk.gameObject.SetActive(true);
             price.gameObject.SetActive(false);   
@@ -273,8 +270,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
             }
             grafic.SetSprite("Lock");
         } else {
-            tk2dTextMesh tm = activeWeapon.GetComponentInChildren<tk2dTextMesh>();
-            tm.text = LanguageManager.GetText("_buy");
+            activeWeapon.GetComponentInChildren<tk2dTextMesh>().text = LanguageManager.GetText("_buy");
             activeWeaponStatus = 1;
             disk.gameObject.SetActive(false);
             price.gameObject.SetActive(true);
@@ -405,8 +401,7 @@ public class ShopWindowManagerVol2 : MonoBehaviour
 
                 WeaponState wsl = GetWeaponStateIfIHave(selectedWeapon.Id);
                 // Equip uses the stats at the owned level, not the catalogue entry.
-                WeaponInformation winf = wsl.GetLevelInformation(wsl.Level);
-                PlayerInformation.SharedInformation.CurrentWeapon = winf;
+                PlayerInformation.SharedInformation.CurrentWeapon = wsl.GetLevelInformation(wsl.Level);
                 break;
             
             default:

@@ -174,8 +174,6 @@ namespace Assets.Scripts.Gameplay
             // ignored.
             if (WeaponTransform.localEulerAngles.x <= 180)
             {
-                RaycastHit hit;
-
                 float newPosition = WeaponTransform.localEulerAngles.x +
                                     (-1.0f * rotateSpeed * Time.deltaTime * _rotateVector.y);
                 if (newPosition <= 35)

@@ -29,9 +29,7 @@ namespace Assets.Scripts.Social
 			set
 			{
 
-				int isOk = Convert.ToInt32(value);
-
-				PlayerPrefs.SetInt("SocialHelper_Rejected",isOk);
+				PlayerPrefs.SetInt("SocialHelper_Rejected",Convert.ToInt32(value));
 
 
 			}
@@ -106,9 +104,8 @@ namespace Assets.Scripts.Social
 				foreach(SocialAchievement ach in SocialAchievement.Achievements)
 				{
 
-					var curach = ach;
 					// Achievements with no matching service entry are skipped.
-					var googleach = arg2.FirstOrDefault(a=>a.GetAchievementId()==curach.Id);
+					var googleach = arg2.FirstOrDefault(a=>a.GetAchievementId()==ach.Id);
 
 					if(googleach == null)
 						continue;

@@ -77,8 +77,7 @@ namespace Assets.Scripts.Gameplay.Enemy
             // play first.
             StartCoroutine(ActionPause(() =>
             {
-                Vector3 pos = CachedTransform.position;
-                ObjectsCache.SharedObjectsCache.GetGameObject(DieEffect, pos);
+                ObjectsCache.SharedObjectsCache.GetGameObject(DieEffect, CachedTransform.position);
                 ObjectsCache.SharedObjectsCache.DisableObject(gameObject);
             }, 1.0f));
 

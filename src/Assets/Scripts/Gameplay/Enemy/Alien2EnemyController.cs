@@ -83,8 +83,7 @@ namespace Assets.Scripts.Gameplay.Enemy
             // the object goes back to the pool.
             StartCoroutine(ActionPause(() =>
             {
-                Vector3 pos = CachedTransform.position;
-                ObjectsCache.SharedObjectsCache.GetGameObject(DieEffect, pos);
+                ObjectsCache.SharedObjectsCache.GetGameObject(DieEffect, CachedTransform.position);
                 ObjectsCache.SharedObjectsCache.DisableObject(gameObject);
             },1.0f));
 

@@ -83,8 +83,7 @@ namespace Assets.Scripts.Gameplay.Modes
             if (_prevTime != span.Seconds && Time >= 0)
             {
                 _prevTime = span.Seconds;
-                string timeText = string.Format("{0:D2}:{1:D2}", span.Minutes, span.Seconds);
-                _timeText.text = timeText;
+                _timeText.text = string.Format("{0:D2}:{1:D2}", span.Minutes, span.Seconds);
             }
             // Runs on every fixed step while the clock is at or below zero, until AddTime resets
             // it.

@@ -83,8 +83,7 @@ namespace Assets.Scripts.Gameplay.Modes
             if (_prevTime != span.Seconds && Time >= 0)
             {
                 _prevTime = span.Seconds;
-                var fo = String.Format("{0:D2}:{1:D2}", span.Minutes, span.Seconds);
-                _timeText.text = fo;
+                _timeText.text = String.Format("{0:D2}:{1:D2}", span.Minutes, span.Seconds);
             }
             if (Time <= 0)
             {

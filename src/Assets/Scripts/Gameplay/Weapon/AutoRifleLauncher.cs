@@ -85,7 +85,7 @@ namespace Assets.Scripts.Gameplay.Weapon
 
             // If the aimed point is over 55° off the weapon's forward, the camera forward is used.
             // A missed raycast leaves hit.point at zero, which usually triggers this.
-            Ray ray = Camera.main.ScreenPointToRay((Vector3)target);
+            Ray ray = Camera.main.ScreenPointToRay(target);
             RaycastHit hit;
 
             Physics.Raycast(ray, out hit, 100, _layer);
@@ -320,8 +320,7 @@ namespace Assets.Scripts.Gameplay.Weapon
                 {
                     if (Vector3.Angle(hit.point - Camera.main.transform.position, Camera.main.transform.forward) < 20.0f)
                     {
-                        Vector3 pos = hit.collider.transform.position;
-                        target = Camera.main.WorldToScreenPoint(pos);// новое под прицел
+                        target = Camera.main.WorldToScreenPoint(hit.collider.transform.position);// новое под прицел
                         Vector3 position = tk2dCamera.Instance.camera.ScreenToWorldPoint(target);
                         position.z = 0;
                         AimSprite.position = position;

@@ -25,7 +25,8 @@ namespace Assets.Scripts.Gameplay.Weapon
         {
             float damage = baseDamage;
             // critChance is random in [0, 1-criticalHitChance], rounded to 2 places, and a hit is
-            // critical when it is at most 0.08. Chance 0 gives about 8%, and chance 0.9 gives about 80%.
+            // critical when it is at most 0.08. Chance 0 gives about 8%, and chance 0.9 gives
+            // about 80%.
             double critChance = System.Math.Round(UnityEngine.Random.Range(0, 1.0f - criticalHitChance), 2);
             if (critChance <= 0.08)
             {
