@@ -375,7 +375,7 @@ namespace Assets.Scripts.Gameplay
                 CameraController.Shoot(false);
             }
 
-            // Move layer 1 fades at LayerWeightChangeSpeed per second, clamped to 0..1. For
+            // The move layer fades at LayerWeightChangeSpeed per second, clamped to 0..1. For
             // example, a speed of 2 takes 0.5 s to go from 0 to 1.
             if (_isMove)
             {
@@ -383,14 +383,14 @@ namespace Assets.Scripts.Gameplay
                 {
                     _moveLayerWeight += Time.deltaTime * LayerWeightChangeSpeed;
                     if(_moveLayerWeight > 1) _moveLayerWeight = 1;
-                    Animator.SetLayerWeight(1, _moveLayerWeight);
+                    Animator.SetLayerWeight(MOVELAYER, _moveLayerWeight);
                 } 
             }
             else if(_moveLayerWeight > 0)
             {
                  _moveLayerWeight -= Time.deltaTime * LayerWeightChangeSpeed;
                  if(_moveLayerWeight < 0) _moveLayerWeight = 0;
-                 Animator.SetLayerWeight(1, _moveLayerWeight);
+                 Animator.SetLayerWeight(MOVELAYER, _moveLayerWeight);
             }
         }
 
@@ -404,7 +404,7 @@ namespace Assets.Scripts.Gameplay
             {
                 SocialHelper.IncrementAchievementProgress("com.pririrex.toyspatrol.achievement.fullhp", 100, false);
             }
-            Animator.SetLayerWeight(1, 0);
+            Animator.SetLayerWeight(MOVELAYER, 0);
             Animator.SetBool("IsHappy", true);
             StartCoroutine(PlayOnce("IsComplete"));
             CameraController camer = (CameraController)FindObjectOfType(typeof(CameraController));
