@@ -221,8 +221,8 @@ namespace Assets.Scripts.Gameplay
             // appears.
             for (int j = 0; j < 300; j++)
             {
-                var levelManager = new LevelGenerator(GameType.Survive, j);
-                var level = levelManager.GenerateLevel();
+                var levelGenerator = new LevelGenerator(GameType.Survive, j);
+                var level = levelGenerator.GenerateLevel();
                 foreach (var item in level.Queue)
                 {
                     if (!enemies.Contains(item.PrefabName))
@@ -306,7 +306,7 @@ namespace Assets.Scripts.Gameplay
             // -7, the third at -11.
             buffSprite.transform.localPosition = new Vector3((-3 - (4 * _currentBuff)), 0, 0);
             _currentBuff++;
-            var spriteManager = buffSprite.GetComponent<tk2dSprite>();
+            var sprite = buffSprite.GetComponent<tk2dSprite>();
 
             Debug.Log("Set buff");
             Debug.Log(buffType);
@@ -314,13 +314,13 @@ namespace Assets.Scripts.Gameplay
 
             if (buffType == 0)
             {
-                spriteManager.SetSprite("buff_0");
+                sprite.SetSprite("buff_0");
                 ProfitMultipler = 1.5f;
             }
 
             if (buffType == 1)
             {
-                spriteManager.SetSprite("buff_1");
+                sprite.SetSprite("buff_1");
                 // The bonus is a percentage of the current value: accuracy 0.8 with bonus 10
                 // becomes 0.88. The result is capped at 1.
                 player.Weapon.Accuracy += (player.Weapon.Accuracy / 100) * bonus;
@@ -333,7 +333,7 @@ namespace Assets.Scripts.Gameplay
 
             if (buffType == 2)
             {
-                spriteManager.SetSprite("buff_2");
+                sprite.SetSprite("buff_2");
                 // Percentage increase with no cap: damage 50 with bonus 20 becomes 60.
                 player.Damage += (player.Damage / 100) * bonus;
                 Debug.Log("Damage buff: " + player.Damage);
@@ -341,7 +341,7 @@ namespace Assets.Scripts.Gameplay
 
             if (buffType == 3)
             {
-                spriteManager.SetSprite("buff_3");
+                sprite.SetSprite("buff_3");
                 // Same percentage rule as accuracy and also capped at 1, so a chance of 0 stays 0
                 // whatever the bonus.
                 player.CriticalHitChance += (player.CriticalHitChance / 100) * bonus;
@@ -355,14 +355,14 @@ namespace Assets.Scripts.Gameplay
 
             if (buffType == 4)
             {
-                spriteManager.SetSprite("buff_4");
+                sprite.SetSprite("buff_4");
                 player.MoveSpeed += (player.MoveSpeed / 100) * bonus;
                 Debug.Log("Move speed buff: " + player.MoveSpeed);
             }
 
             if (buffType == 5)
             {
-                spriteManager.SetSprite("buff_5");
+                sprite.SetSprite("buff_5");
                 PickUpMultipler = 2f;
             }
 
